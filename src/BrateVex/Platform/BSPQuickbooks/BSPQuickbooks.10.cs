@@ -7,7 +7,6 @@ using BrateVex.Pub.Log;
 
 using System.Xml;
 using Interop.QBFC15;
-using BrateVex.Pub.Integration.Property;
 using BrateVex.Pub.Integration;
 
 namespace BrateVex.Platform.BSPQuickbooks

@@ -4,13 +4,10 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 using BrateVex.Platform.BSPPlugin;
-using BrateVex.Platform.BSPPlugin.Mapping;
-using BrateVex.Platform.BSPPlugin.V1;
 using System.IO;
 using System.Xml;
 using System.Xml.Linq;
 using System.Linq;
-using BrateVex.Platform.Exceptions;
 using BrateVex.Pub.Log;
 
 namespace BrateVex.Platform.BSPQuickbooks

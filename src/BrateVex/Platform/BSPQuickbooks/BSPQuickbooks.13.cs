@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using BrateVex.Platform.BSPPlugin;
 using System.Linq;
 using System.Xml;
-using BrateVex.Platform.BSPQuickbooks.QBProperties;
 using System.Xml.Linq;
-using BrateVex.Platform.BSPQuickbooks.Util;
 
 namespace BrateVex.Platform.BSPQuickbooks
 {

@@ -14,31 +14,6 @@ namespace BrateVex.Platform.BSPQuickbooks
 {
     public partial class BSPQuickbooks : BSPBasePlugin
     {
-        // Framework Tags
-        private const string FRAMEWORK_STATUS_SEVERITY_WARNING = "Warning";
-        private const string FRAMEWORK_STATUS_SEVERITY_ERROR = "Error";
-        private const string DOCUMENTTYPE_INVOICE_DISPLAY = "Invoice";
-        private const string DOCUMENTTYPE_PURCHASEORDER_DISPLAY = "Purchase Order";
-        private const string DOCUMENTTYPE_SALESRECEIPTS = "Sales Receipt";
-        private const string DOCUMENTTYPE_SALESORDER_DISPLAY = "Sales Order";
-        private const string DOCUMENTTYPE_BILL_DISPLAY = "Bill";
-        private const string DOCUMENTTYPE_CREDITMEMO_DISPLAY = "Credit Memo";
-        private const string DOCUMENTTYPE_ES = "Estimate";
-        private const string XML_ELEMENT_FULLNAME = "FullName";
-        private const string XML_ELEMENT_NAME = "Name";
-        private const string XML_ELEMENT_ITEM = "Item";
-        private const string XML_ELEMENT_RET = "Ret";
-        private const string XML_ELEMENT_REFNUMBER = "RefNumber";
-        private const string STATUS_NODE = "Status";
-        private const string STATUSCODE_ATTRIBUTE = "StatusCode";
-        private const string STATUSSEVERITY_ATTRIBUTE = "StatusSeverity";
-        private const string STATUSMESSAGE_ATTRIBUTE = "StatusMessage";
-        private const string Invoice_ID_Not_Found = "Invoice# {0} does not exist in QuickBooks.";
-        private const string Invoice_ID_Overpayed = "You cannot pay more than the amount due for invoice# {0}.";
-        bool blank = false;
-        bool bPaymentMissing = false;
-
-        private Dictionary<string, InventorySettings> _inventoryItemTypes;
         private string ProcessSiteForInventory(XmlNode i, List<XmlNode> lstItemSiteQuantities, 
             string sItemFullName, string sSite, string mode = "", List<string> lstSite = default(List<string>))
         {

@@ -52,24 +52,6 @@ namespace BrateVex.Platform.BSPQuickbooks
             return InvoiceID;
         }
 
-        /// <summary>
-        /// Builds an XPath string literal from any text. "O'Brien" contains no double quote and
-        /// becomes "O'Brien" in double quotes. A value with both quote kinds is split at each
-        /// single quote and joined again with concat(), since XPath 1.0 literals cannot escape
-        /// quotes.
-        /// </summary>
-        static string ToXPathLiteral(string value)
-        {
-            if (value == null)
-                return "''";
-            if (!value.Contains("'"))
-                return "'" + value + "'";
-            if (!value.Contains("\""))
-                return "\"" + value + "\"";
-            // For a'b"c this gives concat('a',"'",'b"c').
-            return "concat('" + value.Replace("'", "',\"'\",'") + "')";
-        }
-
         string GetItemSiteInfo(List<string> lstSite)
         {
             string lstSiteString = string.Empty;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using BrateVex.Platform.BSPPlugin;
-using BrateVex.Pub.Integration.Enums;
-using BrateVex.Pub.Integration.Experts;
 using BrateVex.Pub.Log;
 
 namespace BrateVex.Platform.BSPQuickbooks

@@ -6,7 +6,6 @@ using Interop.QBFC15;
 using System.Xml.XPath;
 using System.Xml.Serialization;
 using System.IO;
-using BrateVex.Pub.FrameworkInterface;
 using BrateVex.Pub.Integration;
 using BrateVex.Pub.Log;
 using BrateVex.Platform.BSPPlugin;

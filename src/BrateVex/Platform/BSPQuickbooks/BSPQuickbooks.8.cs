@@ -4,8 +4,6 @@ using System.Linq;
 using System.Xml;
 using Interop.QBFC15;
 using BrateVex.Platform.BSPPlugin;
-using static BrateVex.Platform.BSPQuickbooks.BSPQuickbooksUpgradeInfo;
-using static BrateVex.Platform.BSPQuickbooks.Resource;
 
 namespace BrateVex.Platform.BSPQuickbooks
 {
