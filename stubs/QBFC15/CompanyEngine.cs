@@ -218,7 +218,7 @@ namespace Interop.QBFC15
         private static bool InRange(string value, string from, string to)
         {
             if (value == null) return false;
-            return (from == null || Compare(value, from) >= 0) && (to == null || Compare(value, to) <= 0);
+            return (string.IsNullOrEmpty(from) || Compare(value, from) >= 0) && (string.IsNullOrEmpty(to) || Compare(value, to) <= 0);
         }
 
         private static int Compare(string a, string b) =>

@@ -22,6 +22,15 @@ namespace Interop.QBFC15
             get;
         }
 
+        [DispId(6)]
+        IQBStringType iteratorID
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [DispId(6)]
+            [return: MarshalAs(UnmanagedType.Interface)]
+            get;
+        }
+
         [DispId(7)]
         IORListQueryWithOwnerIDAndClass ORListQueryWithOwnerIDAndClass
         {

@@ -18,6 +18,15 @@ namespace Interop.QBFC15
             get;
         }
 
+        [DispId(6)]
+        IQBStringType iteratorID
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [DispId(6)]
+            [return: MarshalAs(UnmanagedType.Interface)]
+            get;
+        }
+
         /// <summary>
         /// Typed as IORListQuery, unlike the sales tax and service queries, which expose
         /// IORListQueryWithOwnerIDAndClass at the same dispatch ID.

@@ -147,6 +147,15 @@ namespace Interop.QBFC15
             get;
         }
 
+        [System.Runtime.InteropServices.DispId(6)]
+        IQBStringType iteratorID
+        {
+            [System.Runtime.InteropServices.DispId(6)]
+            [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)]
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            get;
+        }
+
         /// <summary>
         /// Discount, fixed asset, inventory, assembly, non-inventory, other charge and payment
         /// queries filter through ORListQueryWithOwnerIDAndClass. Group, sales tax group and the
@@ -204,6 +213,15 @@ namespace Interop.QBFC15
             get;
         }
 
+        [System.Runtime.InteropServices.DispId(6)]
+        IQBStringType iteratorID
+        {
+            [System.Runtime.InteropServices.DispId(6)]
+            [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)]
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            get;
+        }
+
         [System.Runtime.InteropServices.DispId(7)]
         IORListQueryWithOwnerIDAndClass ORListQueryWithOwnerIDAndClass
         {
@@ -232,6 +250,15 @@ namespace Interop.QBFC15
             get;
         }
 
+        [System.Runtime.InteropServices.DispId(6)]
+        IQBStringType iteratorID
+        {
+            [System.Runtime.InteropServices.DispId(6)]
+            [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)]
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            get;
+        }
+
         [System.Runtime.InteropServices.DispId(7)]
         IORListQuery ORListQuery
         {
@@ -255,6 +282,15 @@ namespace Interop.QBFC15
         IQBENiteratorType iterator
         {
             [System.Runtime.InteropServices.DispId(5)]
+            [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)]
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            get;
+        }
+
+        [System.Runtime.InteropServices.DispId(6)]
+        IQBStringType iteratorID
+        {
+            [System.Runtime.InteropServices.DispId(6)]
             [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)]
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
             get;
@@ -332,6 +368,15 @@ namespace Interop.QBFC15
         IQBENiteratorType iterator
         {
             [System.Runtime.InteropServices.DispId(5)]
+            [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)]
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            get;
+        }
+
+        [System.Runtime.InteropServices.DispId(6)]
+        IQBStringType iteratorID
+        {
+            [System.Runtime.InteropServices.DispId(6)]
             [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)]
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
             get;
@@ -419,6 +464,15 @@ namespace Interop.QBFC15
             get;
         }
 
+        [System.Runtime.InteropServices.DispId(6)]
+        IQBStringType iteratorID
+        {
+            [System.Runtime.InteropServices.DispId(6)]
+            [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)]
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            get;
+        }
+
         [System.Runtime.InteropServices.DispId(7)]
         IORListQueryWithOwnerIDAndClass ORListQueryWithOwnerIDAndClass
         {
@@ -483,6 +537,15 @@ namespace Interop.QBFC15
             get;
         }
 
+        [System.Runtime.InteropServices.DispId(6)]
+        IQBStringType iteratorID
+        {
+            [System.Runtime.InteropServices.DispId(6)]
+            [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)]
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            get;
+        }
+
         [System.Runtime.InteropServices.DispId(7)]
         IORListQueryWithOwnerIDAndClass ORListQueryWithOwnerIDAndClass
         {
@@ -539,6 +602,15 @@ namespace Interop.QBFC15
             get;
         }
 
+        [System.Runtime.InteropServices.DispId(6)]
+        IQBStringType iteratorID
+        {
+            [System.Runtime.InteropServices.DispId(6)]
+            [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)]
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            get;
+        }
+
         [System.Runtime.InteropServices.DispId(7)]
         IORListQueryWithOwnerIDAndClass ORListQueryWithOwnerIDAndClass
         {
@@ -566,6 +638,15 @@ namespace Interop.QBFC15
         IQBENiteratorType iterator
         {
             [System.Runtime.InteropServices.DispId(5)]
+            [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)]
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            get;
+        }
+
+        [System.Runtime.InteropServices.DispId(6)]
+        IQBStringType iteratorID
+        {
+            [System.Runtime.InteropServices.DispId(6)]
             [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)]
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
             get;
@@ -620,6 +701,15 @@ namespace Interop.QBFC15
         IQBENiteratorType iterator
         {
             [System.Runtime.InteropServices.DispId(5)]
+            [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)]
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            get;
+        }
+
+        [System.Runtime.InteropServices.DispId(6)]
+        IQBStringType iteratorID
+        {
+            [System.Runtime.InteropServices.DispId(6)]
             [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)]
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
             get;
