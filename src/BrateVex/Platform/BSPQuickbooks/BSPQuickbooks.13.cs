@@ -356,9 +356,9 @@ namespace BrateVex.Platform.BSPQuickbooks
                                 writer.WriteRaw(xmlReader.ReadInnerXml());
 
                             }
-                            // When the mode is not single-file, this closes the element currently
-                            // open on the writer.
-                            if (base.ProcessingMode != ImportProcessingMode.ProcessSingleFile)
+                            // When the mode is not single-file, the ItemQueryRs opened on the first
+                            // of several pages is closed after the last one.
+                            if (base.ProcessingMode != ImportProcessingMode.ProcessSingleFile && pages > 1 && count == pages)
                             {
                                 writer.WriteEndElement();
                             }
