@@ -29,6 +29,7 @@ namespace Interop.QBFC15
         {
             _path = path;
             _company = XDocument.Load(path);
+            ReserveIds();
         }
 
         private XElement Root => _company.Root;
@@ -237,10 +238,18 @@ namespace Interop.QBFC15
                 && (to == null || (toDateOnly ? date.Date : date) <= DateTime.Parse(to.Value, CultureInfo.InvariantCulture));
         }
 
+        /// <summary>A copy of a record as QuickBooks answers it: without the links its lines keep for bookkeeping.</summary>
+        private static XElement Shape(XElement record)
+        {
+            XElement copy = new XElement(record);
+            copy.Descendants("LinkToTxn").Remove();
+            return copy;
+        }
+
         /// <summary>A copy of the record with what the request asks to leave out taken away.</summary>
         private static XElement Shape(XElement rq, XElement record)
         {
-            XElement copy = new XElement(record);
+            XElement copy = Shape(record);
             if ((string)rq.Element("IncludeLineItems") != "true")
             {
                 copy.Elements().Where(e => e.Name.LocalName.EndsWith("LineRet") || e.Name.LocalName.EndsWith("LineGroupRet")).Remove();

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Xml;
+using System.Xml.Linq;
 using BrateVex.Platform.BSPQuickbooks;
 using BrateVex.Pub.Integration.Enumerations;
 
@@ -32,6 +33,28 @@ namespace BSPQuickbooks.Tests
             }
             return doc.DocumentElement;
         }
+
+        /// <summary>An export request: the company configuration first, then the transaction to export.</summary>
+        public static XmlElement ExportRequest(string company, string type, string body, params (string Name, string Value)[] configuration)
+        {
+            XmlElement request = Request(company, ("ExportData", $"<Transactions><Transaction TransactionType=\"{type}\">{body}</Transaction></Transactions>"));
+            XmlNode parameters = request.FirstChild;
+            foreach ((string name, string value) in configuration.Prepend(("UsePartnerLevelSettings", "false")).Reverse())
+            {
+                XmlElement parameter = request.OwnerDocument.CreateElement("Parameter");
+                parameter.SetAttribute("Type", "Configuration");
+                parameter.SetAttribute("Name", name);
+                parameter.InnerText = value;
+                parameters.PrependChild(parameter);
+            }
+            return request;
+        }
+
+        public static XmlNode Export(string company, string type, string body, params (string Name, string Value)[] configuration) =>
+            Run((p, r) => p.ExportTransactions(r), ExportRequest(company, type, body, configuration), CallerContext.Export);
+
+        /// <summary>The records of one kind stored in the company file.</summary>
+        public static XElement[] Stored(string company, string kind) => XDocument.Load(company).Root.Elements(kind + "Ret").ToArray();
 
         /// <summary>Connects, runs one operation with the same request and disconnects, as the platform does.</summary>
         public static XmlNode Run(Func<BrateVex.Platform.BSPQuickbooks.BSPQuickbooks, XmlNode, XmlNode> operation, XmlElement request, CallerContext context = CallerContext.None)
