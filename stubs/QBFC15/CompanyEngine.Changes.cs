@@ -330,6 +330,11 @@ namespace Interop.QBFC15
                 if (link == null) continue;
                 XElement target = FindTxn((string)link.Element("TxnID"));
                 XElement targetLine = Lines(target).FirstOrDefault(l => (string)l.Element("TxnLineID") == (string)link.Element("TxnLineID")) ?? throw NotFound((string)link.Element("TxnLineID"));
+                if (line.Element("ItemRef") == null && targetLine.Element("ItemRef") != null)
+                {
+                    // A linked line without an item takes the item of the line it is linked to.
+                    line.Element("TxnLineID").AddAfterSelf(new XElement(targetLine.Element("ItemRef")));
+                }
                 decimal quantity = sign * Dec(line.Element("Quantity"));
                 string counter = target.Name.LocalName == "SalesOrderRet" ? "Invoiced" : target.Name.LocalName == "PurchaseOrderRet" ? "ReceivedQuantity" : null;
                 if (counter != null)

@@ -24,9 +24,9 @@ namespace BSPQuickbooks.Tests
             Assert.Equal(new DateTime(2024, 3, 1), DateTime.Parse(first["TransactionDate"].InnerText));
             Assert.Equal("140.4", first["TransactionAmount"].InnerText);
             Assert.Equal("Acme Stores", first["CustomerName"].InnerText);
-            Assert.Equal(3, response.SelectNodes("ResponseData/Transactions/Transactions").Count);
+            Assert.Equal(4, response.SelectNodes("ResponseData/Transactions/Transactions").Count);
 
-            Assert.Equal(new[] { "Invoice 1001", "Invoice 1002", "Invoice 1003", "Purchase Order 7001", "Purchase Order 7002",
+            Assert.Equal(new[] { "Invoice 1001", "Invoice 1002", "Invoice 1003", "Invoice 1004", "Purchase Order 7001", "Purchase Order 7002",
                 "Sales Order 5001", "Sales Order 5002", "Credit Memo 9001", "Credit Memo 9002" }, List(("Document Type", "All")));
         }
 
@@ -35,9 +35,9 @@ namespace BSPQuickbooks.Tests
         {
             Assert.Equal(new[] { "Invoice 1002", "Invoice 1003", "Sales Order 5002", "Credit Memo 9001" },
                 List(("Document Type", "All"), ("DocumentDate.StartDate", "2024-03-15"), ("DocumentDate.EndDate", "2024-05-10")));
-            Assert.Equal(new[] { "Invoice 1002", "Invoice 1003", "Sales Order 5001" },
+            Assert.Equal(new[] { "Invoice 1002", "Invoice 1003", "Invoice 1004", "Sales Order 5001" },
                 List(("Document Type", "All"), ("DocumentNumber.RangeFrom", "1002"), ("DocumentNumber.RangeTo", "5001")));
-            Assert.Equal(new[] { "Invoice 1001", "Sales Order 5001", "Credit Memo 9001" },
+            Assert.Equal(new[] { "Invoice 1001", "Invoice 1004", "Sales Order 5001", "Credit Memo 9001" },
                 List(("Document Type", "All"), ("MatchName.Criteria", "Starts With"), ("MatchName.Value", "acme")));
             Assert.Equal(new[] { "Purchase Order 7002" },
                 List(("Document Type", "Purchase Order"), ("MatchName.Criteria", "Contains"), ("MatchName.Value", "wind")));

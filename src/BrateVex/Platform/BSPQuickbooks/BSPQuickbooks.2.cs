@@ -425,14 +425,19 @@ namespace BrateVex.Platform.BSPQuickbooks
                         IMsgSetResponse qbRes = DoTransactionAdd(sTransactionType, xnoTransaction.InnerXml, lstInvalidDataList, ref tempResponseList);
                         // A single response from DoTransactionAdd is used when one is returned.
                         // Otherwise the per-step responses it collected in tempResponseList are
-                        // reported instead.
+                        // reported instead; when there are none, as for a payment held back for
+                        // its invoices, a null slot is added for the receive-payment messages.
                         if (qbRes != null)
                         {
                             QBResponseList.Add(qbRes);
                         }
-                        else
+                        else if (tempResponseList.Count > 0)
                         {
                             tempResponseList.ForEach(response => QBResponseList.Add(response));
+                        }
+                        else
+                        {
+                            QBResponseList.Add(null);
                         }
                     }
                 }
