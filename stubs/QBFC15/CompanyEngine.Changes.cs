@@ -146,9 +146,9 @@ namespace Interop.QBFC15
                 new XElement("EditSequence", DateTimeOffset.UtcNow.ToUnixTimeSeconds()), new XElement("TxnNumber", txnNumber));
 
             foreach (XElement line in Lines(ret).ToList()) PrepareLine(line, kind);
-            Total(ret, kind);
             Root.Add(ret);
             ApplyLinks(ret, +1);
+            Total(ret, kind);
             return Status(rq, 0, "Info", StatusOk, Shape(ret));
         }
 
@@ -215,8 +215,8 @@ namespace Interop.QBFC15
             record.SetElementValue("EditSequence", next.ToString() == sequence ? next + 1 : next);
             if (!list)
             {
-                Total(record, kind);
                 ApplyLinks(record, +1);
+                Total(record, kind);
             }
             return Status(rq, 0, "Info", StatusOk, Shape(record));
         }
@@ -334,6 +334,12 @@ namespace Interop.QBFC15
                 {
                     // A linked line without an item takes the item of the line it is linked to.
                     line.Element("TxnLineID").AddAfterSelf(new XElement(targetLine.Element("ItemRef")));
+                }
+                if (sign > 0 && line.Element("Amount") == null && line.Element("Rate") == null && line.Element("Cost") == null && targetLine.Element("Rate") != null)
+                {
+                    // Nor a price: the linked line's rate is taken (as the cost of a bill line).
+                    line.Add(new XElement(line.Name.LocalName == "ItemLineRet" ? "Cost" : "Rate", (string)targetLine.Element("Rate")));
+                    Amount(line);
                 }
                 decimal quantity = sign * Dec(line.Element("Quantity"));
                 string counter = target.Name.LocalName == "SalesOrderRet" ? "Invoiced" : target.Name.LocalName == "PurchaseOrderRet" ? "ReceivedQuantity" : null;

@@ -156,18 +156,20 @@ namespace BrateVex.Platform.BSPQuickbooks
                         });
                     }
 
-                    // Each InvoiceAdd is copied into its own XmlDocument, so it can be sent as a
-                    // separate add request. Three InvoiceAdd nodes produce three request strings
-                    // and, later, three TxnIDs.
+                    // Each InvoiceAdd is copied into its own InvoiceAddRq document and linked to
+                    // the sales order its SalesOrderNumber names, so it can be sent as a separate
+                    // add request. Three InvoiceAdd nodes produce three request strings and,
+                    // later, three TxnIDs.
                     docInvoice.SelectNodes("descendant::InvoiceAdd").Cast<XmlNode>().ToList().ForEach((xmlInvoiceAddNode) =>
                     {
                         XmlDocument outputDoc = new XmlDocument();
+                        outputDoc.AppendChild(outputDoc.CreateElement(XML_ELEMENT_INVOICEADDRQ));
 
-                        using (XmlWriter xmlwriter = outputDoc.CreateNavigator().AppendChild())
+                        using (XmlWriter xmlwriter = outputDoc.DocumentElement.CreateNavigator().AppendChild())
                         {
                             xmlInvoiceAddNode.WriteTo(xmlwriter);
                         }
-                        lstSplitedDocString.Add(outputDoc.InnerXml);
+                        lstSplitedDocString.Add(LinkInvoiceToSalesOrder(GetSalesOrderTxnID(GetSalesOrderRefNumber(outputDoc)), outputDoc));
                     });
 
                     // The source document is emptied only after every InvoiceAdd has been
