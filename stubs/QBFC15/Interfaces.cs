@@ -25,7 +25,7 @@ namespace Interop.QBFC15
 
     public interface IAttributes
     {
-        ENRqOnError OnError { get; set; }
+        ENRqOnError OnError { set; }
     }
 
     public interface IMsgSetRequest

@@ -41,13 +41,18 @@ namespace Interop.QBFC15
             return proxy;
         }
 
-        /// <summary>The element, created under its parent when a request first writes it.</summary>
+        /// <summary>
+        /// The element, created under its parent when a request first writes it. An OR choice or a
+        /// list has no name of its own: its element is the one of the object that holds it.
+        /// </summary>
         private XElement Materialize()
         {
             if (_element == null)
             {
+                XElement parent = _parent.Materialize();
+                if (_name == null) return _element = parent;
                 _element = new XElement(_name);
-                _parent.Materialize().Add(_element);
+                parent.Add(_element);
             }
             return _element;
         }
@@ -69,8 +74,8 @@ namespace Interop.QBFC15
             }
             if (_type == typeof(IAttributes))
             {
-                if (method.Name == "set_OnError") { _element.SetAttributeValue("onError", QBXml.OnErrorText((ENRqOnError)args[0])); return null; }
-                return Enum.GetValues<ENRqOnError>().FirstOrDefault(v => QBXml.OnErrorText(v) == (string)_element.Attribute("onError"));
+                _element.SetAttributeValue("onError", QBXml.OnErrorText((ENRqOnError)args[0]));
+                return null;
             }
             if (_type == typeof(IResponseList))
             {
@@ -142,7 +147,7 @@ namespace Interop.QBFC15
             {
                 // An OR choice has no element of its own: it stands for the element that holds it.
                 if (!_writable && (_element == null || !OrMembers(returns).Any(m => _element.Name.LocalName == m || _element.Element(m) != null))) return null;
-                return Create(returns, _element, _parent, _name, _writable);
+                return Create(returns, _element, this, null, _writable);
             }
 
             if (!_writable && child == null) return null;
@@ -159,7 +164,7 @@ namespace Interop.QBFC15
             switch (name)
             {
                 case "Add":
-                    (_element ??= _parent.Materialize()).Add(new XElement(_itemNames[0], (string)args[0]));
+                    Materialize().Add(new XElement(_itemNames[0], (string)args[0]));
                     return null;
                 case "Count":
                     return items.Count;
