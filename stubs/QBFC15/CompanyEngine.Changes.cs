@@ -117,14 +117,17 @@ namespace Interop.QBFC15
             if (IsList(kind))
             {
                 string name = (string)ret.Element("Name");
+                string isActive = (string)ret.Element("IsActive") ?? "true";
                 string fullName = ret.Element("ParentRef") == null ? name : (string)ret.Element("ParentRef").Element("FullName") + ":" + name;
                 // Customers and vendors share one list of names; items have their own.
-                IEnumerable<XElement> names = IsList(kind) && ItemKinds.Contains(kind) ? Records("Item") : Root.Elements("CustomerRet").Concat(Root.Elements("VendorRet"));
-                bool taken = names.Any(r => string.Equals(NameOf(r), fullName, StringComparison.OrdinalIgnoreCase));
-                if (taken) throw new QBError(3100, $"The name \"{fullName}\" of the list element is already in use.");
+                IEnumerable<XElement> names = ItemKinds.Contains(kind) ? Records("Item") : Root.Elements("CustomerRet").Concat(Root.Elements("VendorRet"));
+                if (names.Any(r => string.Equals(NameOf(r), fullName, StringComparison.OrdinalIgnoreCase)))
+                {
+                    throw new QBError(3100, $"The name \"{fullName}\" of the list element is already in use.");
+                }
+                ret.Elements().Where(e => e.Name.LocalName is "Name" or "IsActive").Remove();
                 ret.AddFirst(new XElement("ListID", NewId()), new XElement("TimeCreated", time), new XElement("TimeModified", time),
-                    new XElement("EditSequence", DateTimeOffset.UtcNow.ToUnixTimeSeconds()), new XElement("Name", name), new XElement("FullName", fullName), new XElement("IsActive", "true"));
-                ret.Elements("Name").Skip(1).Remove();
+                    new XElement("EditSequence", DateTimeOffset.UtcNow.ToUnixTimeSeconds()), new XElement("Name", name), new XElement("FullName", fullName), new XElement("IsActive", isActive));
                 Root.Add(ret);
                 return Status(rq, 0, "Info", StatusOk, Shape(ret));
             }
