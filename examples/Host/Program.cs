@@ -23,15 +23,12 @@ plugin.CallerContext = operation == "ExportTransactions" ? CallerContext.Export
 try
 {
     XmlNode response = plugin.Connect(request.DocumentElement);
-    if (operation == "Disconnect")
+    if (operation != "Connect")
     {
-        plugin.Disconnect();
-        response = null;
-    }
-    else if (operation != "Connect")
-    {
+        // Disconnect returns nothing; the Disconnect below is its call.
         response = operation switch
         {
+            "Disconnect" => null,
             "GetItemList" => plugin.GetItemList(request.DocumentElement),
             "GetAddressList" => plugin.GetAddressList(request.DocumentElement),
             "GetTransactionList" => plugin.GetTransactionList(request.DocumentElement),

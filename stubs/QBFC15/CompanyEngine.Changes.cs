@@ -35,19 +35,14 @@ namespace Interop.QBFC15
 
         private long _lastId;
 
-        /// <summary>A new ListID, TxnID or TxnLineID: a serial number above every one in the file, and the time.</summary>
-        private string NewId()
-        {
-            if (_lastId == 0)
-            {
-                _lastId = Root.Descendants().Where(e => e.Name.LocalName is "TxnID" or "ListID" or "TxnLineID")
-                    .Select(e => long.TryParse(e.Value.Split('-')[0], NumberStyles.HexNumber, CultureInfo.InvariantCulture, out long n) ? n : 0)
-                    .DefaultIfEmpty(0).Max();
-            }
-            return $"{++_lastId:X}-{DateTimeOffset.UtcNow.ToUnixTimeSeconds()}";
-        }
+        /// <summary>The serial part of the highest ListID, TxnID or TxnLineID in the file.</summary>
+        private long HighestId() =>
+            Root.Descendants().Where(e => e.Name.LocalName is "TxnID" or "ListID" or "TxnLineID")
+                .Select(e => long.TryParse(e.Value.Split('-')[0], NumberStyles.HexNumber, CultureInfo.InvariantCulture, out long n) ? n : 0)
+                .DefaultIfEmpty(0).Max();
 
-        private void ReserveIds() => _lastId = long.Parse(NewId().Split('-')[0], NumberStyles.HexNumber) - 1;
+        /// <summary>A new ListID, TxnID or TxnLineID: a serial number above every one in the file, and the time.</summary>
+        private string NewId() => $"{++_lastId:X}-{DateTimeOffset.UtcNow.ToUnixTimeSeconds()}";
 
         /// <summary>Sets a header field; a new one goes before the lines, links and custom fields.</summary>
         private static void SetField(XElement txn, string name, object value)

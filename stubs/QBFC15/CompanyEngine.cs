@@ -29,7 +29,7 @@ namespace Interop.QBFC15
         {
             _path = path;
             _company = XDocument.Load(path);
-            ReserveIds();
+            _lastId = HighestId();
         }
 
         private XElement Root => _company.Root;
@@ -38,7 +38,7 @@ namespace Interop.QBFC15
         {
             XElement msgs = request.Root.Element("QBXMLMsgsRq");
             string onError = (string)msgs.Attribute("onError") ?? "stopOnError";
-            XDocument before = new XDocument(_company);
+            XDocument before = onError == "rollbackOnError" ? new XDocument(_company) : null;
             XElement responses = new XElement("QBXMLMsgsRs");
             bool changed = false;
 
@@ -107,9 +107,13 @@ namespace Interop.QBFC15
             return Root.Elements(kind + "Ret");
         }
 
+        /// <summary>The reference to the customer, vendor or other name a transaction is for.</summary>
+        private static XElement EntityRef(XElement txn) =>
+            txn.Elements().FirstOrDefault(e => e.Name.LocalName is "CustomerRef" or "VendorRef" or "EntityRef" or "PayeeEntityRef");
+
         private static XElement TransactionRet(XElement txn)
         {
-            XElement entity = txn.Elements().FirstOrDefault(e => e.Name.LocalName is "CustomerRef" or "VendorRef" or "EntityRef" or "PayeeEntityRef");
+            XElement entity = EntityRef(txn);
             return new XElement("TransactionRet",
                 new XElement("TxnType", txn.Name.LocalName.Substring(0, txn.Name.LocalName.Length - 3)),
                 txn.Element("TxnID"), txn.Element("TimeCreated"), txn.Element("TimeModified"),
@@ -180,7 +184,7 @@ namespace Interop.QBFC15
             XElement entityFilter = rq.Descendants("EntityFilter").FirstOrDefault();
             if (entityFilter != null)
             {
-                XElement entity = record.Elements().FirstOrDefault(e => e.Name.LocalName is "CustomerRef" or "VendorRef" or "EntityRef" or "PayeeEntityRef");
+                XElement entity = EntityRef(record);
                 if (entity == null) return false;
                 if (!In(entityFilter.Descendants("ListID"), (string)entity.Element("ListID"))) return false;
                 if (!In(entityFilter.Descendants("FullName"), (string)entity.Element("FullName"), StringComparer.OrdinalIgnoreCase)) return false;
