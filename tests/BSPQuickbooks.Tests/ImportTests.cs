@@ -30,6 +30,14 @@ namespace BSPQuickbooks.Tests
         }
 
         [Fact]
+        public void AnEmptyTransactionKeyAnswersWithNoRecords()
+        {
+            XmlNode response = Import(("TransactionKey", string.Empty));
+            Assert.Equal("TcBspFrameworkResponse", response.Name);
+            Assert.Empty(response.SelectNodes("ResponseData/Transaction"));
+        }
+
+        [Fact]
         public void KeysAreSortedByTheirQuickBooksTypeWhateverTheGivenType()
         {
             // The TransactionType given with a key does not decide its kind; QuickBooks' own does.

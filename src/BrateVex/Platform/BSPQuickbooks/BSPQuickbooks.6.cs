@@ -715,12 +715,6 @@ namespace BrateVex.Platform.BSPQuickbooks
         private void ParseTransactionKeyValues(string sTransactionKeys)
         {
             string sTxnID = string.Empty;
-            _InvoiceTxnIds = new List<string>();
-            _PurchaseOrderTxnIds = new List<string>();
-            _SalesOrderTxnIds = new List<string>();
-            _CreditMemoTxnIds = new List<string>();
-            _InventoryReportTxnIds = new List<string>();
-            _CatalogTxnIds = new List<string>();
             try
             {
                 OpenConnection();

@@ -369,6 +369,12 @@ namespace BrateVex.Platform.BSPQuickbooks
 
             _sLastAcctId = string.Empty;
             _sLastTxnType = string.Empty;
+            _InvoiceTxnIds = new List<string>();
+            _PurchaseOrderTxnIds = new List<string>();
+            _SalesOrderTxnIds = new List<string>();
+            _CreditMemoTxnIds = new List<string>();
+            _InventoryReportTxnIds = new List<string>();
+            _CatalogTxnIds = new List<string>();
         }
 
         /// <summary>
