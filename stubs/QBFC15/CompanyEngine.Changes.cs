@@ -58,6 +58,9 @@ namespace Interop.QBFC15
         private XElement FindTxn(string txnId) =>
             Root.Elements().FirstOrDefault(e => (string)e.Element("TxnID") == txnId) ?? throw NotFound(txnId);
 
+        private static XElement FindLine(XElement txn, string lineId) =>
+            Lines(txn).FirstOrDefault(l => (string)l.Element("TxnLineID") == lineId) ?? throw NotFound(lineId);
+
         private static QBError NotFound(string id) => new QBError(3120, $"Object \"{id}\" specified in the request cannot be found.");
 
         /// <summary>The qbXML of an add or change turned into the record's form: ...Add and ...Mod become ...Ret.</summary>
@@ -168,9 +171,7 @@ namespace Interop.QBFC15
             List<XElement> lineChanges = changes.Elements().Where(IsLine).ToList();
             foreach (XElement change in changes.Elements().Where(e => !IsLine(e) && e.Name.LocalName is not ("TxnID" or "ListID" or "EditSequence")))
             {
-                XElement current = record.Element(change.Name);
-                if (current != null) current.ReplaceWith(new XElement(change));
-                else record.Add(new XElement(change));
+                Put(record, change);
             }
             if (list && changes.Element("Name") != null) record.SetElementValue("FullName", (string)changes.Element("Name"));
 
@@ -182,7 +183,7 @@ namespace Interop.QBFC15
                 foreach (XElement change in lineChanges)
                 {
                     string lineId = (string)change.Element("TxnLineID");
-                    XElement line = lineId == "-1" ? null : Lines(record).FirstOrDefault(l => (string)l.Element("TxnLineID") == lineId) ?? throw NotFound(lineId);
+                    XElement line = lineId == "-1" ? null : FindLine(record, lineId);
                     if (line == null)
                     {
                         line = new XElement(change);
@@ -194,9 +195,7 @@ namespace Interop.QBFC15
                         if (change.Element("Amount") == null && (change.Element("Quantity") != null || change.Element("Rate") != null)) line.Elements("Amount").Remove();
                         foreach (XElement field in change.Elements().Where(f => f.Name.LocalName != "TxnLineID"))
                         {
-                            XElement current = line.Element(field.Name);
-                            if (current != null) current.ReplaceWith(new XElement(field));
-                            else line.Add(new XElement(field));
+                            Put(line, field);
                         }
                     }
                     lines.Add(line);
@@ -217,6 +216,14 @@ namespace Interop.QBFC15
                 Total(record, kind);
             }
             return Status(rq, 0, "Info", StatusOk, Shape(record));
+        }
+
+        /// <summary>A copy of a changed field in place of the record's own, or added when it has none.</summary>
+        private static void Put(XElement record, XElement field)
+        {
+            XElement current = record.Element(field.Name);
+            if (current != null) current.ReplaceWith(new XElement(field));
+            else record.Add(new XElement(field));
         }
 
         private static bool IsLine(XElement e) => e.Name.LocalName.EndsWith("LineRet") || e.Name.LocalName.EndsWith("LineGroupRet");
@@ -319,7 +326,7 @@ namespace Interop.QBFC15
         private void ApplyLinks(XElement txn, int sign)
         {
             string txnId = (string)txn.Element("TxnID");
-            string kind = txn.Name.LocalName.Substring(0, txn.Name.LocalName.Length - 3);
+            string kind = KindOf(txn);
             var linked = new Dictionary<XElement, decimal>();
 
             foreach (XElement line in Lines(txn))
@@ -327,7 +334,7 @@ namespace Interop.QBFC15
                 XElement link = line.Element("LinkToTxn");
                 if (link == null) continue;
                 XElement target = FindTxn((string)link.Element("TxnID"));
-                XElement targetLine = Lines(target).FirstOrDefault(l => (string)l.Element("TxnLineID") == (string)link.Element("TxnLineID")) ?? throw NotFound((string)link.Element("TxnLineID"));
+                XElement targetLine = FindLine(target, (string)link.Element("TxnLineID"));
                 if (line.Element("ItemRef") == null && targetLine.Element("ItemRef") != null)
                 {
                     // A linked line without an item takes the item of the line it is linked to.
@@ -355,7 +362,7 @@ namespace Interop.QBFC15
             {
                 XElement invoice = FindTxn((string)applied.Element("TxnID"));
                 decimal amount = Dec(applied.Element("PaymentAmount"));
-                applied.SetElementValue("TxnType", invoice.Name.LocalName.Substring(0, invoice.Name.LocalName.Length - 3));
+                applied.SetElementValue("TxnType", KindOf(invoice));
                 applied.SetElementValue("RefNumber", (string)invoice.Element("RefNumber"));
                 linked[invoice] = -amount;
             }
@@ -363,7 +370,7 @@ namespace Interop.QBFC15
             foreach (KeyValuePair<XElement, decimal> pair in linked)
             {
                 XElement target = pair.Key;
-                string targetKind = target.Name.LocalName.Substring(0, target.Name.LocalName.Length - 3);
+                string targetKind = KindOf(target);
                 string linkType = kind == "ReceivePayment" ? "AMTTYPE" : "QUANTYPE";
                 target.Elements("LinkedTxn").Where(l => (string)l.Element("TxnID") == txnId).Remove();
                 txn.Elements("LinkedTxn").Where(l => (string)l.Element("TxnID") == (string)target.Element("TxnID")).Remove();
@@ -404,7 +411,7 @@ namespace Interop.QBFC15
             {
                 owner = FindTxn((string)body.Element("TxnID"));
                 string lineId = (string)body.Element("TxnLineID");
-                if (lineId != null) owner = Lines(owner).FirstOrDefault(l => (string)l.Element("TxnLineID") == lineId) ?? throw NotFound(lineId);
+                if (lineId != null) owner = FindLine(owner, lineId);
             }
             else
             {

@@ -115,7 +115,7 @@ namespace Interop.QBFC15
         {
             XElement entity = EntityRef(txn);
             return new XElement("TransactionRet",
-                new XElement("TxnType", txn.Name.LocalName.Substring(0, txn.Name.LocalName.Length - 3)),
+                new XElement("TxnType", KindOf(txn)),
                 txn.Element("TxnID"), txn.Element("TimeCreated"), txn.Element("TimeModified"),
                 entity == null ? null : new XElement("EntityRef", entity.Elements()),
                 txn.Element("TxnDate"), txn.Element("RefNumber"),
@@ -151,6 +151,9 @@ namespace Interop.QBFC15
             }
             return rs;
         }
+
+        /// <summary>The kind of a record: its element name without "Ret".</summary>
+        private static string KindOf(XElement record) => record.Name.LocalName.Substring(0, record.Name.LocalName.Length - 3);
 
         private static string NameOf(XElement record) => (string)record.Element("FullName") ?? (string)record.Element("Name");
 
@@ -256,7 +259,7 @@ namespace Interop.QBFC15
             XElement copy = Shape(record);
             if ((string)rq.Element("IncludeLineItems") != "true")
             {
-                copy.Elements().Where(e => e.Name.LocalName.EndsWith("LineRet") || e.Name.LocalName.EndsWith("LineGroupRet")).Remove();
+                copy.Elements().Where(IsLine).Remove();
             }
             if ((string)rq.Element("IncludeLinkedTxns") != "true")
             {

@@ -130,9 +130,6 @@ namespace Interop.QBFC15
                 return Create(returns, _element, this, "@" + name, _writable);
             }
 
-            // The member may be the element an OR choice wraps (a record of an OR list).
-            XElement child = _element == null ? null : _element.Name.LocalName == name ? _element : _element.Element(name);
-
             if (returns.GetMethod("GetAt") != null || returns == typeof(IGUIDList))
             {
                 string[] items;
@@ -150,6 +147,8 @@ namespace Interop.QBFC15
                 return Create(returns, _element, this, null, _writable);
             }
 
+            // The member may be the element an OR choice wraps (a record of an OR list).
+            XElement child = _element == null ? null : _element.Name.LocalName == name ? _element : _element.Element(name);
             if (!_writable && child == null) return null;
             return Create(returns, child, this, name, _writable);
         }
