@@ -1,6 +1,6 @@
 // Part of the QuickBooks stand-in's engine: requests that change the company file. An add stores a
 // new record (...Add becomes ...Ret, new IDs, lines with amounts, totals from the lines); a change
-// needs the record's current EditSequence; a link to another transaction's line is recorded on both
+// names its record first and needs the record's current EditSequence; a link to another transaction's line is recorded on both
 // sides and keeps the few derived quantities the plug-in reads true; a delete undoes those.
 using System;
 using System.Collections.Generic;
@@ -157,6 +157,12 @@ namespace Interop.QBFC15
         {
             XElement body = rq.Element(kind + "Mod") ?? throw new QBError(3250, $"The request has no {kind}Mod.");
             bool list = IsList(kind);
+            // qbXML elements keep their schema order: a change names its record first, and a line change its line.
+            if (body.Elements().FirstOrDefault()?.Name.LocalName != (list ? "ListID" : "TxnID")
+                || body.Descendants().Where(e => e.Name.LocalName.EndsWith("LineMod") || e.Name.LocalName.EndsWith("LineGroupMod")).Any(l => l.Elements().FirstOrDefault()?.Name.LocalName != "TxnLineID"))
+            {
+                throw new QBError(-1, "QuickBooks found an error when parsing the provided XML text stream.");
+            }
             string id = (string)body.Element(list ? "ListID" : "TxnID");
             XElement record = Root.Elements(kind + "Ret").FirstOrDefault(r => (string)r.Element(list ? "ListID" : "TxnID") == id) ?? throw NotFound(id);
             string sequence = (string)body.Element("EditSequence");
@@ -218,10 +224,10 @@ namespace Interop.QBFC15
             return Status(rq, 0, "Info", StatusOk, Shape(record));
         }
 
-        /// <summary>A copy of a changed field in place of the record's own, or added when it has none.</summary>
+        /// <summary>A copy of a changed field in place of the record's own (a line: the one of its TxnLineID), or added when it has none.</summary>
         private static void Put(XElement record, XElement field)
         {
-            XElement current = record.Element(field.Name);
+            XElement current = IsLine(field) ? record.Elements(field.Name).FirstOrDefault(l => (string)l.Element("TxnLineID") == (string)field.Element("TxnLineID")) : record.Element(field.Name);
             if (current != null) current.ReplaceWith(new XElement(field));
             else record.Add(new XElement(field));
         }

@@ -35,6 +35,16 @@ namespace BSPQuickbooks.Tests
         }
 
         [Fact]
+        public void TwoBillLinesOfOneItemAreBothReceived()
+        {
+            string company = Host.NewCompany();
+            Host.Export(company, "Bill", Bill("B-9", "7001", "Blue Supply", "Widget", "1", "7.00")
+                .Replace("</BillAdd>", "<ItemLineAdd><ItemRef><FullName>Widget</FullName></ItemRef><Quantity>2</Quantity><Cost>7.00</Cost></ItemLineAdd></BillAdd>"));
+            Assert.Equal("3", (string)Txn(company, "PurchaseOrder", "7001").Element("PurchaseOrderLineRet").Element("ReceivedQuantity"));
+            Assert.Equal("21.00", (string)Txn(company, "Bill", "B-9").Element("AmountDue"));
+        }
+
+        [Fact]
         public void ABillWithoutItsPurchaseOrderIsAnItemOrExpenseBill()
         {
             string company = Host.NewCompany();
@@ -51,6 +61,19 @@ namespace BSPQuickbooks.Tests
         }
 
         [Fact]
+        public void AnExpenseBillTakesFractionalQuantitiesAndAnyItemName()
+        {
+            string company = Host.NewCompany(text => text.Replace("Gadget", "Bob's Gadget"));
+            Host.Export(company, "Bill", Bill("B-10", "9999", "Northwind Parts", "Widget", "1.5", "7.00"), ("BillDocumentType", "Expense Bill"));
+            Assert.Equal("10.50", (string)Txn(company, "Bill", "B-10").Element("ExpenseLineRet").Element("Amount"));
+            Host.Export(company, "Bill", Bill("B-11", "9999", "Northwind Parts", "Bob's Gadget", "2", "18.00"), ("BillDocumentType", "Expense Bill"));
+            Assert.Equal("36.00", (string)Txn(company, "Bill", "B-11").Element("ExpenseLineRet").Element("Amount"));
+
+            XmlNode unknown = Host.Export(company, "Bill", Bill("B-12", "9999", "Northwind Parts", "Sprocket", "2", "18.00"), ("BillDocumentType", "Expense Bill"));
+            Assert.StartsWith("There is an invalid reference to QuickBooks Item \"Sprocket\"", unknown.SelectSingleNode("ResponseStatus/Status/@StatusMessage").Value);
+        }
+
+        [Fact]
         public void ASecondBillWithTheSameNumberIsRefusedOrModifiesTheFirst()
         {
             string company = Host.NewCompany();
@@ -63,6 +86,14 @@ namespace BSPQuickbooks.Tests
             XElement bill = Txn(company, "Bill", "B-2");
             Assert.Equal("3", (string)bill.Element("ItemLineRet").Element("Quantity"));
             Assert.Equal("54.00", (string)bill.Element("AmountDue"));
+
+            // An expense line keeps its place when its account's name has an apostrophe.
+            string owners = Host.NewCompany(text => text.Replace(">Sales<", ">Owner's Sales<"));
+            Host.Export(owners, "Bill", Bill("B-4", "9999", "Northwind Parts", "Widget", "2", "7.00"), ("BillDocumentType", "Expense Bill"));
+            string lineId = (string)Txn(owners, "Bill", "B-4").Element("ExpenseLineRet").Element("TxnLineID");
+            Host.Export(owners, "Bill", Bill("B-4", "9999", "Northwind Parts", "Widget", "3", "7.00"), ("BillDocumentType", "Expense Bill"), ("DupDocNumHandle", "Update on Duplicate Document Number"));
+            XElement expense = Txn(owners, "Bill", "B-4").Element("ExpenseLineRet");
+            Assert.Equal(lineId + " 21.00", (string)expense.Element("TxnLineID") + " " + (string)expense.Element("Amount"));
         }
 
         [Fact]
@@ -76,6 +107,11 @@ namespace BSPQuickbooks.Tests
             Assert.Equal("65.40", (string)payment.Element("TotalAmount"));
             Assert.Equal("100.00", (string)Txn(company, "Invoice", "1001").Element("BalanceRemaining"));
             Assert.Equal("35.00", (string)Txn(company, "Invoice", "1004").Element("BalanceRemaining"));
+
+            // The same on a machine that writes numbers with a decimal comma.
+            string german = Host.NewCompany();
+            Host.InCulture("de-DE", () => Host.Export(german, "Receive Payment", Payment("Acme Stores", ("1001", "40.40"), ("1004", "25.00"))));
+            Assert.Equal("65.40", (string)Host.Stored(german, "ReceivePayment").Single().Element("TotalAmount"));
         }
 
         [Fact]

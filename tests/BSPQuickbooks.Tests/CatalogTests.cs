@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Xml;
 using Xunit;
 
@@ -29,6 +30,7 @@ namespace BSPQuickbooks.Tests
             XmlNode siteWidget = oneSite.SelectSingleNode("ResponseData/Catalog/Item/ItemInventoryRet");
             Assert.Equal("30", siteWidget["QuantityOnHand"].InnerText);
             Assert.Equal(new[] { "30" }, siteWidget.SelectNodes("Sites/Site/SiteQuantityOnHand").Cast<XmlNode>().Select(n => n.InnerText));
+            Assert.Equal("Main Warehouse", siteWidget.SelectSingleNode("Sites/Site/FullName").InnerText);
             // Per site, only inventory and assembly items can be reported.
             Assert.Equal(new[] { "Widget", "Gadget" }, Items(oneSite, "Catalog"));
         }
@@ -43,6 +45,30 @@ namespace BSPQuickbooks.Tests
             Assert.Equal(new[] { "Widget@Main Warehouse", "Widget@East Depot", "Gadget@Main Warehouse", "Gadget@East Depot",
                 "Widget Kit@Main Warehouse", "Widget Kit@East Depot" }, Items(perSite, "ItemQueryRs"));
             Assert.Equal("10", perSite.SelectSingleNode("ResponseData/ItemQueryRs/Item[@Warehouse='East Depot']/ItemInventoryRet/QuantityOnHand").InnerText);
+        }
+
+        [Fact]
+        public void MissingSiteRowsOrQuantitiesCountAsNothing()
+        {
+            string noSites = Host.NewCompany(text => Regex.Replace(text, @"<ItemSitesRet>.*?</ItemSitesRet>\s*", "", RegexOptions.Singleline));
+            Assert.Equal(new[] { "Widget", "Gadget", "Widget Kit" }, Items(Import(noSites, "Inventory Report", ("ItemTypes", "All"), ("ReportItemQuantityperSite", "true")), "ItemQueryRs"));
+
+            // The East Depot row of Widget has no QuantityOnHand.
+            static string NoQuantity(string text) => text.Replace("<QuantityOnHand>10</QuantityOnHand>", "");
+            XmlNode summed = Import(Host.NewCompany(NoQuantity), "Inventory Report", ("ItemTypes", "Inventory"), ("Site", "Main Warehouse;East Depot"));
+            Assert.Equal("30", summed.SelectSingleNode("ResponseData/ItemQueryRs/Item[@Name='Widget']/ItemInventoryRet/QuantityOnHand").InnerText);
+            XmlNode catalog = Import(Host.NewCompany(NoQuantity), "Catalog", ("ItemTypes", "Inventory"));
+            Assert.Equal("30", catalog.SelectSingleNode("ResponseData/Catalog/Item[@Name='Widget']/ItemInventoryRet/QuantityOnHand").InnerText);
+        }
+
+        [Fact]
+        public void AnItemNameWithAnApostropheIsReportedPerSite()
+        {
+            static string Renamed(string text) => text.Replace("Widget Kit", "Bob's Kit");
+            Assert.Equal(new[] { "Bob's Kit@Main Warehouse", "Bob's Kit@East Depot" },
+                Items(Import(Host.NewCompany(Renamed), "Inventory Report", ("ItemTypes", "Inventory Assembly"), ("ReportItemQuantityperSite", "true")), "ItemQueryRs"));
+            Assert.Equal(new[] { "Bob's Kit@East Depot" },
+                Items(Import(Host.NewCompany(Renamed), "Inventory Report", ("ItemTypes", "Inventory Assembly"), ("Site", "East Depot")), "ItemQueryRs"));
         }
 
         [Fact]

@@ -70,6 +70,10 @@ namespace BSPQuickbooks.Tests
             XmlNode warned = Host.Export(company, "Sales Order", SalesOrder("5303", "Acme Stores", "Gadget", "5", "30"), ("QuantityVerification", "Warn if Out of Stock"));
             Assert.Equal("Warning: Insufficient Inventory for Item 'Gadget'", Statuses(warned).First());
             Assert.NotNull(Order(company, "5303"));
+
+            // On a machine that writes numbers with a decimal comma, the price sent is still 12.5.
+            Host.InCulture("de-DE", () => Host.Export(company, "Sales Order", SalesOrder("5304", "Acme Stores", "Widget", "2", "9.99"), ("PriceVerification", "Assign the QuickBooks Unit Price")));
+            Assert.Equal(12.5m, (decimal)Order(company, "5304").Element("SalesOrderLineRet").Element("Rate"));
         }
 
         [Fact]
@@ -94,6 +98,36 @@ namespace BSPQuickbooks.Tests
             XElement order = Order(company, "5401");
             Assert.Equal("Gadget", (string)order.Element("SalesOrderLineRet").Element("ItemRef").Element("FullName"));
             Assert.Equal("30.00", (string)order.Element("TotalAmount"));
+
+            // Order 5001, with PO number PO-A1, is found although another order's number has letters.
+            string lettered = Host.NewCompany(text => text.Replace("<RefNumber>5001</RefNumber>", "<RefNumber>SO-5001</RefNumber>"));
+            XmlNode found = Host.Export(lettered, "Sales Order", SalesOrder("A1", "Acme Stores", "Widget", "1", "12.50"), ("DupDocNumHandle", "Error on Duplicate Document Number"));
+            Assert.Equal("Error: The Document Number already exists in QuickBooks.", Statuses(found).Single());
+        }
+
+        [Fact]
+        public void ACustomerFoundByItsDetailsIsUpdatedForTheOrder()
+        {
+            string company = Host.NewCompany();
+            string body = SalesOrder("5600", "Acme West", "Widget", "1", "12.50",
+                "<CustomerAddRq><CustomerAdd><Name>Acme West</Name><FirstName>Acme</FirstName><LastName>Stores</LastName><Email>orders@acme.example</Email></CustomerAdd></CustomerAddRq>");
+            XmlNode response = Host.Export(company, "Sales Order", body, ("EnableCustomerCreationOnExport", "true"), ("CustomerVerificationOnExport", "Last Name, Email"));
+            Assert.Equal("Info: Status OK", Statuses(response).Single());
+            Assert.Equal("Acme West", (string)Host.Stored(company, "Customer").Single(c => (string)c.Element("ListID") == "80000001-1700000000").Element("FullName"));
+            Assert.Equal("Acme West", (string)Order(company, "5600").Element("CustomerRef").Element("FullName"));
+        }
+
+        [Fact]
+        public void EachLineIsFollowedByItsOwnSubItems()
+        {
+            static string Line(string item, string rate, string subItem, string subRate) =>
+                $"<SalesOrderLineAdd><ItemRef><FullName>{item}</FullName></ItemRef><Quantity>1</Quantity><Rate>{rate}</Rate>" +
+                $"<SubItems><SubItem><ItemRef><FullName>{subItem}</FullName></ItemRef><Quantity>1</Quantity><Rate>{subRate}</Rate></SubItem></SubItems></SalesOrderLineAdd>";
+            string company = Host.NewCompany();
+            Host.Export(company, "Sales Order", "<SalesOrderAddRq><SalesOrderAdd><CustomerRef><FullName>Acme Stores</FullName></CustomerRef><RefNumber>6200</RefNumber>" +
+                Line("Installation", "80", "Widget", "12.50") + Line("Gift Wrap", "3", "Gadget", "30") + "</SalesOrderAdd></SalesOrderAddRq>");
+            Assert.Equal(new[] { "Installation", "Widget", "Gift Wrap", "Gadget" },
+                Order(company, "6200").Elements("SalesOrderLineRet").Select(l => (string)l.Element("ItemRef").Element("FullName")));
         }
 
         [Fact]
@@ -114,6 +148,18 @@ namespace BSPQuickbooks.Tests
             Assert.NotNull(Order(company, "6002"));
             Host.Export(company, "Purchase Order", Body("Estimate", "6003", "<CreateType>estimate</CreateType>"));
             Assert.Contains(Host.Stored(company, "Estimate"), e => (string)e.Element("RefNumber") == "6003");
+        }
+
+        [Fact]
+        public void AGroupLineOfAPurchaseOrderKeepsItsItemsAtTheCustomersPrices()
+        {
+            string company = Host.NewCompany();
+            Host.Export(company, "Purchase Order", "<InvoiceAddRq><InvoiceAdd><CustomerRef><FullName>Bolt Hardware</FullName></CustomerRef><RefNumber>6100</RefNumber></InvoiceAdd>" +
+                "<LineGroupAdd><ItemGroupRef><FullName>Starter Bundle</FullName></ItemGroupRef><Quantity>1</Quantity></LineGroupAdd></InvoiceAddRq>",
+                ("PriceVerification", "Assign the QuickBooks Unit Price"), ("RefCustPriceLvl", "true"));
+            XElement group = Host.Stored(company, "Invoice").Single(i => (string)i.Element("RefNumber") == "6100").Element("InvoiceLineGroupRet");
+            Assert.Equal(new[] { "Widget 11.25", "Installation 72" },
+                group.Elements("InvoiceLineRet").Select(l => (string)l.Element("ItemRef").Element("FullName") + " " + (string)l.Element("Rate")));
         }
 
         [Fact]

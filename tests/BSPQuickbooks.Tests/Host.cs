@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -17,6 +18,29 @@ namespace BSPQuickbooks.Tests
             string path = Path.Combine(Path.GetTempPath(), "qbtest-" + Guid.NewGuid().ToString("N") + ".xml");
             File.Copy(Path.Combine(AppContext.BaseDirectory, "company.xml"), path);
             return path;
+        }
+
+        /// <summary>A fresh copy of the test company file with its text changed by edit.</summary>
+        public static string NewCompany(Func<string, string> edit)
+        {
+            string path = NewCompany();
+            File.WriteAllText(path, edit(File.ReadAllText(path)));
+            return path;
+        }
+
+        /// <summary>Runs work on a machine whose regional settings are those of culture, such as a comma decimal separator.</summary>
+        public static T InCulture<T>(string culture, Func<T> work)
+        {
+            CultureInfo current = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo(culture);
+            try
+            {
+                return work();
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = current;
+            }
         }
 
         public static XmlElement Request(string company, params (string Name, string Value)[] parameters)

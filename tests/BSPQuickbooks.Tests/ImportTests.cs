@@ -38,6 +38,14 @@ namespace BSPQuickbooks.Tests
         }
 
         [Fact]
+        public void ATransactionWithoutANumberHasAnEmptyTransactionID()
+        {
+            XmlNode response = Host.Run((p, r) => p.ImportTransactions(r), Host.Request(Host.NewCompany(text => text.Replace("<RefNumber>1002</RefNumber>", "")),
+                ("TransactionKey", Keys(("Invoice", "101-1700000000"), ("Invoice", "102-1700000000")))), BrateVex.Pub.Integration.Enumerations.CallerContext.Import);
+            Assert.Equal(new[] { "1001", "" }, response.SelectNodes("ResponseData/Transaction/@TransactionID").Cast<XmlNode>().Select(a => a.Value));
+        }
+
+        [Fact]
         public void KeysAreSortedByTheirQuickBooksTypeWhateverTheGivenType()
         {
             // The TransactionType given with a key does not decide its kind; QuickBooks' own does.

@@ -37,6 +37,24 @@ namespace BSPQuickbooks.Tests
         }
 
         [Fact]
+        public void FractionalQuantitiesOfOneItemAreCombined()
+        {
+            string company = Host.NewCompany();
+            Host.Export(company, "Warehouse Shipping Advice SOPI", Advice(("5001", "Acme Stores", Pack("Widget", "1.5") + Pack("Widget", "1"))));
+            Assert.Equal("2.5", (string)InvoicesOf(company, "201-1700000000").Single().Element("InvoiceLineRet").Element("Quantity"));
+            Assert.Equal(new[] { "2.5", "0" }, Invoiced(company, "5001"));
+        }
+
+        [Fact]
+        public void OrderedNonInventoryLinesAreAddedWhateverTheirNames()
+        {
+            string company = Host.NewCompany(text => text.Replace("Gift Wrap", "Gift's Wrap"));
+            Host.Export(company, "Warehouse Shipping Advice SOPI", Advice(("5001", "Acme Stores", Pack("Widget", "2"))), ("AutoFulfillNonInventory", "true"));
+            Assert.Equal(new[] { "Widget", "Gift's Wrap" },
+                InvoicesOf(company, "201-1700000000").Single().Elements("InvoiceLineRet").Select(l => (string)l.Element("ItemRef").Element("FullName")));
+        }
+
+        [Fact]
         public void TareAndPackAdvicesLinkTheSameWay()
         {
             string company = Host.NewCompany();

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Xml;
 using Xunit;
 
@@ -28,6 +29,15 @@ namespace BSPQuickbooks.Tests
 
             Assert.Equal(new[] { "Invoice 1001", "Invoice 1002", "Invoice 1003", "Invoice 1004", "Purchase Order 7001", "Purchase Order 7002",
                 "Sales Order 5001", "Sales Order 5002", "Credit Memo 9001", "Credit Memo 9002" }, List(("Document Type", "All")));
+        }
+
+        [Fact]
+        public void EachInvoiceAmountIsItsOwnAndHasADecimalPoint()
+        {
+            // Invoice 1002 has no Subtotal or SalesTaxTotal, and the machine writes numbers with a decimal comma.
+            string company = Host.NewCompany(text => Regex.Replace(text, @"<Subtotal>30.00</Subtotal>\s*<SalesTaxPercentage>8.00</SalesTaxPercentage>\s*<SalesTaxTotal>0.00</SalesTaxTotal>", ""));
+            XmlNode response = Host.InCulture("de-DE", () => Host.Run((p, r) => p.GetTransactionList(r), Host.Request(company, ("Document Type", "Invoice"))));
+            Assert.Equal(new[] { "140.4", "0", "125", "60" }, response.SelectNodes("ResponseData/Transactions/Transactions/TransactionAmount").Cast<XmlNode>().Select(a => a.InnerText));
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using BrateVex.Platform.BSPPlugin;
 using BrateVex.Pub.Log;
@@ -192,35 +193,35 @@ namespace BrateVex.Platform.BSPQuickbooks
             {
                 // The order of these checks decides the type when one name appears under more than
                 // one element type.
-                if (xItems.SelectSingleNode(string.Format("//ItemServiceRet[FullName='{0}']", item)) != null)
+                if (xItems.SelectSingleNode(string.Format("//ItemServiceRet[FullName={0}]", ToXPathLiteral(item))) != null)
                 {
                     itemTypes.Add(item, ITEMTYPE_SERVICE);
                 }
-                else if (xItems.SelectSingleNode(string.Format("//ItemNonInventoryRet[FullName='{0}']", item)) != null)
+                else if (xItems.SelectSingleNode(string.Format("//ItemNonInventoryRet[FullName={0}]", ToXPathLiteral(item))) != null)
                 {
                     itemTypes.Add(item, ITEMTYPE_NONINVENTORY);
                 }
-                else if (xItems.SelectSingleNode(string.Format("//ItemOtherChargeRet[FullName='{0}']", item)) != null)
+                else if (xItems.SelectSingleNode(string.Format("//ItemOtherChargeRet[FullName={0}]", ToXPathLiteral(item))) != null)
                 {
                     itemTypes.Add(item, ITEMTYPE_OTHERCHARGE);
                 }
-                else if (xItems.SelectSingleNode(string.Format("//ItemFixedAssetRet[Name='{0}']", item)) != null)
+                else if (xItems.SelectSingleNode(string.Format("//ItemFixedAssetRet[Name={0}]", ToXPathLiteral(item))) != null)
                 {
                     itemTypes.Add(item, ITEMTYPE_FIXEDASSET);
                 }
-                else if (xItems.SelectSingleNode(string.Format("//ItemSubtotalRet[Name='{0}']", item)) != null)
+                else if (xItems.SelectSingleNode(string.Format("//ItemSubtotalRet[Name={0}]", ToXPathLiteral(item))) != null)
                 {
                     itemTypes.Add(item, ITEMTYPE_SUBTOTAL);
                 }
-                else if (xItems.SelectSingleNode(string.Format("//ItemDiscountRet[FullName='{0}']", item)) != null)
+                else if (xItems.SelectSingleNode(string.Format("//ItemDiscountRet[FullName={0}]", ToXPathLiteral(item))) != null)
                 {
                     itemTypes.Add(item, ITEMTYPE_DISCOUNT);
                 }
-                else if (xItems.SelectSingleNode(string.Format("//ItemSalesTaxRet[Name='{0}']", item)) != null)
+                else if (xItems.SelectSingleNode(string.Format("//ItemSalesTaxRet[Name={0}]", ToXPathLiteral(item))) != null)
                 {
                     itemTypes.Add(item, ITEMTYPE_SALESTAX);
                 }
-                else if (xItems.SelectSingleNode(string.Format("//ItemSalesTaxGroupRet[Name='{0}']", item)) != null)
+                else if (xItems.SelectSingleNode(string.Format("//ItemSalesTaxGroupRet[Name={0}]", ToXPathLiteral(item))) != null)
                 {
                     itemTypes.Add(item, ITEMTYPE_SALESTAXGROUP);
                 }
@@ -235,7 +236,7 @@ namespace BrateVex.Platform.BSPQuickbooks
         /// </summary>
         private System.Xml.XmlNode AddNonInventoryInvoiceLine(IORSalesOrderLineRet orderLine, System.Xml.XmlDocument doc, string sItemName, string sTxnID, System.Collections.Generic.Dictionary<string, string> ItemTypes)
         {
-            System.Xml.XmlNode Item = doc.SelectSingleNode(string.Format("//{0}[FullName='{1}']", XML_ELEMENT_ITEMREF, sItemName));
+            System.Xml.XmlNode Item = doc.SelectSingleNode(string.Format("//{0}[FullName={1}]", XML_ELEMENT_ITEMREF, ToXPathLiteral(sItemName)));
             System.Xml.XmlNode newInvoiceLine = null;
             if (Item == null)
             {
@@ -245,10 +246,10 @@ namespace BrateVex.Platform.BSPQuickbooks
                 // Each optional field becomes null when it is absent, and the matching element is
                 // then left out.
                 string sDesc = orderLine.SalesOrderLineRet.Desc == null ? null : orderLine.SalesOrderLineRet.Desc.GetValue();
-                string sQuantity = orderLine.SalesOrderLineRet.Quantity == null ? null : orderLine.SalesOrderLineRet.Quantity.GetValue().ToString();
+                string sQuantity = orderLine.SalesOrderLineRet.Quantity == null ? null : orderLine.SalesOrderLineRet.Quantity.GetValue().ToString(CultureInfo.InvariantCulture);
                 string sUOM = orderLine.SalesOrderLineRet.UnitOfMeasure == null ? null : orderLine.SalesOrderLineRet.UnitOfMeasure.GetValue();
-                string sRate = orderLine.SalesOrderLineRet.ORRate == null ? null : orderLine.SalesOrderLineRet.ORRate.Rate == null ? null : orderLine.SalesOrderLineRet.ORRate.Rate.GetValue().ToString();
-                string sRatePercent = orderLine.SalesOrderLineRet.ORRate == null ? null : orderLine.SalesOrderLineRet.ORRate.RatePercent == null ? null : orderLine.SalesOrderLineRet.ORRate.RatePercent.GetValue().ToString();
+                string sRate = orderLine.SalesOrderLineRet.ORRate == null ? null : orderLine.SalesOrderLineRet.ORRate.Rate == null ? null : orderLine.SalesOrderLineRet.ORRate.Rate.GetValue().ToString(CultureInfo.InvariantCulture);
+                string sRatePercent = orderLine.SalesOrderLineRet.ORRate == null ? null : orderLine.SalesOrderLineRet.ORRate.RatePercent == null ? null : orderLine.SalesOrderLineRet.ORRate.RatePercent.GetValue().ToString(CultureInfo.InvariantCulture);
                 string sOther1 = orderLine.SalesOrderLineRet.Other1 == null ? null : orderLine.SalesOrderLineRet.Other1.GetValue();
                 string sOther2 = orderLine.SalesOrderLineRet.Other2 == null ? null : orderLine.SalesOrderLineRet.Other2.GetValue();
                 string sClassRef = orderLine.SalesOrderLineRet.ClassRef == null ? null : orderLine.SalesOrderLineRet.ClassRef.ListID.GetValue().ToString();
@@ -530,7 +531,7 @@ namespace BrateVex.Platform.BSPQuickbooks
         /// <summary>
         /// Finds every line under sTxnLineRootNode whose item name matches sItemName, ignoring
         /// case, and sets its LinkToTxn to sTxnID/sTxnLineID. Returns a clone of the last matching
-        /// line, or null if none match.
+        /// line (on a bill, with the quantities of all of them), or null if none match.
         /// </summary>
         private XmlNode LinkLineItem(XmlDocument doc, string sTxnLineRootNode, string sTxnID, string sTxnLineID, string sItemName, bool bIsGroup, string sTransactionType, double dQBPOPrice, string sPriceVerification)
         {
@@ -618,7 +619,7 @@ namespace BrateVex.Platform.BSPQuickbooks
                                     XmlNode BillCostNode = eltLine.SelectSingleNode(string.Format("{0}", XML_ELEMENT_COST));
                                     // The bill cost must parse as a number, or double.Parse throws
                                     // before the line is returned.
-                                    CheckPOPriceVerification(BillCostNode, dQBPOPrice, double.Parse(BillCostNode.InnerText), sItemName, sPriceVerification);
+                                    CheckPOPriceVerification(BillCostNode, dQBPOPrice, double.Parse(BillCostNode.InnerText, CultureInfo.InvariantCulture), sItemName, sPriceVerification);
                                 }
                             }
                             else
@@ -630,8 +631,16 @@ namespace BrateVex.Platform.BSPQuickbooks
                         }
 
                         // A clone is returned because ReorderLineItems removes the original lines
-                        // from the document before putting these copies back.
+                        // from the document before putting these copies back. Only this last clone
+                        // is put back, so on a bill it also carries the quantity of an earlier line
+                        // of the same item.
+                        XmlNode xEarlierQty = sTransactionType == DOCUMENTTYPE_BILL_DISPLAY ? txnLineNode?.SelectSingleNode(XML_ELEMENT_QUANTITY) : null;
                         txnLineNode = eltLine.Clone();
+                        XmlNode xQty = txnLineNode.SelectSingleNode(XML_ELEMENT_QUANTITY);
+                        if (xEarlierQty != null && xQty != null)
+                        {
+                            xQty.InnerText = (decimal.Parse(xEarlierQty.InnerText, CultureInfo.InvariantCulture) + decimal.Parse(xQty.InnerText, CultureInfo.InvariantCulture)).ToString(CultureInfo.InvariantCulture);
+                        }
                     }
                 }
             }
@@ -823,7 +832,7 @@ namespace BrateVex.Platform.BSPQuickbooks
             for (int i = 0; i < InvoiceLines.Count; i++)
             {
                 
-                int iAmount = 0;
+                decimal iAmount = 0;
                 string strTxnLineID = string.Empty;
 
                 XmlNode xLine = (XmlNode)InvoiceLines[i];
@@ -843,9 +852,8 @@ namespace BrateVex.Platform.BSPQuickbooks
                                 XmlNode tnode = n.SelectSingleNode(XML_ELEMENT_QUANTITY);
                                 if(tnode != null)
                                 {
-                                    // Quantities must be whole numbers; a decimal such as "1.5"
-                                    // makes Int32.Parse throw.
-                                    int iTemp = Int32.Parse(tnode.InnerText);
+                                    // qbXML quantities may be fractional, such as "1.5".
+                                    decimal iTemp = decimal.Parse(tnode.InnerText, CultureInfo.InvariantCulture);
                                     iAmount += iTemp;
                                 }
                             }
@@ -853,7 +861,7 @@ namespace BrateVex.Platform.BSPQuickbooks
                     }
 
                     // The sum is written even when no line matched, which sets the quantity to 0.
-                    xQty.InnerText = iAmount.ToString();
+                    xQty.InnerText = iAmount.ToString(CultureInfo.InvariantCulture);
                 }
             }
         }

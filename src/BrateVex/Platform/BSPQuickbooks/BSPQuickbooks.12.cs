@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using Interop.QBFC15;
 using BrateVex.Platform.BSPPlugin;
@@ -101,8 +102,6 @@ namespace BrateVex.Platform.BSPQuickbooks
         private List<Transactions> ConvertInvoiceRetList(IInvoiceRetList InvoiceRetList)
         {
             List<Transactions> listTransactions = new List<Transactions>();
-            double dbSubTotal = 0;
-            double dbTaxTotal = 0;
 
             if (InvoiceRetList != null)
             {
@@ -110,6 +109,8 @@ namespace BrateVex.Platform.BSPQuickbooks
                 {
                     Transactions TransactionData = new Transactions();
                     IInvoiceRet InvoiceRet = InvoiceRetList.GetAt(i);
+                    double dbSubTotal = 0;
+                    double dbTaxTotal = 0;
                     if (InvoiceRet.CustomerRef.FullName != null)
                     {
                         TransactionData.sCustomerName = InvoiceRet.CustomerRef.FullName.GetValue();
@@ -195,8 +196,6 @@ namespace BrateVex.Platform.BSPQuickbooks
             DateTime TransactionDate;
             string TransactionDateText = string.Empty;
             string sCustomerName = string.Empty;
-            double dbSubTotal = 0;
-            double dbTaxTotal = 0;
             double dbAmount = 0;
 
             if (InvoiceRetList != null)
@@ -204,6 +203,8 @@ namespace BrateVex.Platform.BSPQuickbooks
                 for (int i = 0; i < InvoiceRetList.Count; i++)
                 {
                     IInvoiceRet InvoiceRet = InvoiceRetList.GetAt(i);
+                    double dbSubTotal = 0;
+                    double dbTaxTotal = 0;
 
                     if (InvoiceRet.CustomerRef.FullName != null)
                     {
@@ -248,7 +249,7 @@ namespace BrateVex.Platform.BSPQuickbooks
                     // tax. Keep the two in step so invoice totals agree whichever writer path
                     // produces them.
                     dbAmount = dbSubTotal + dbTaxTotal;
-                    writer.WriteElementString(XML_ELEMENT_TRANSACTIONAMOUNT, dbAmount.ToString());
+                    writer.WriteElementString(XML_ELEMENT_TRANSACTIONAMOUNT, dbAmount.ToString(CultureInfo.InvariantCulture));
                     writer.WriteElementString(XML_ELEMENT_CUSTOMERNAME, sCustomerName);
                     writer.WriteEndElement();
                 }
@@ -300,7 +301,7 @@ namespace BrateVex.Platform.BSPQuickbooks
                     {
                         dbAmount = Convert.ToDouble(PurchaseOrderRet.TotalAmount.GetValue());
                     }
-                    writer.WriteElementString(XML_ELEMENT_TRANSACTIONAMOUNT, dbAmount.ToString());
+                    writer.WriteElementString(XML_ELEMENT_TRANSACTIONAMOUNT, dbAmount.ToString(CultureInfo.InvariantCulture));
                     // Purchase orders have a vendor, not a customer, so the vendor name goes into
                     // the customer-name element to keep every transaction element the same shape.
                     writer.WriteElementString(XML_ELEMENT_CUSTOMERNAME, sVendorName);
@@ -354,7 +355,7 @@ namespace BrateVex.Platform.BSPQuickbooks
                     {
                         dbAmount = Convert.ToDouble(SalesOrderRet.TotalAmount.GetValue());
                     }
-                    writer.WriteElementString(XML_ELEMENT_TRANSACTIONAMOUNT, dbAmount.ToString());
+                    writer.WriteElementString(XML_ELEMENT_TRANSACTIONAMOUNT, dbAmount.ToString(CultureInfo.InvariantCulture));
                     writer.WriteElementString(XML_ELEMENT_CUSTOMERNAME, sCustomerName);
                     writer.WriteEndElement();
                 }
@@ -401,7 +402,7 @@ namespace BrateVex.Platform.BSPQuickbooks
                     }
                     // The amount is always written, even when the source had none, in which case
                     // it is 0.
-                    writer.WriteElementString(XML_ELEMENT_TRANSACTIONAMOUNT, t.dbTotalAmount.ToString());
+                    writer.WriteElementString(XML_ELEMENT_TRANSACTIONAMOUNT, t.dbTotalAmount.ToString(CultureInfo.InvariantCulture));
                     if (t.sCustomerName != null)
                     {
                         writer.WriteElementString(XML_ELEMENT_CUSTOMERNAME, t.sCustomerName);
@@ -456,7 +457,7 @@ namespace BrateVex.Platform.BSPQuickbooks
                     {
                         dbAmount = Convert.ToDouble(CreditMemoRet.TotalAmount.GetValue());
                     }
-                    writer.WriteElementString(XML_ELEMENT_TRANSACTIONAMOUNT, dbAmount.ToString());
+                    writer.WriteElementString(XML_ELEMENT_TRANSACTIONAMOUNT, dbAmount.ToString(CultureInfo.InvariantCulture));
                     writer.WriteElementString(XML_ELEMENT_CUSTOMERNAME, sCustomerName);
                     writer.WriteEndElement();
                 }

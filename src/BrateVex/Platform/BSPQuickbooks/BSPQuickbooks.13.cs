@@ -68,6 +68,7 @@ namespace BrateVex.Platform.BSPQuickbooks
                     if (txnIdNode != null)
                     {
                         sCurrentEntityKey = txnIdNode.InnerText;
+                        sCurrentEntityId = string.Empty;
                         XmlNode refnumberNode = currentEntity.SelectSingleNode(XML_ELEMENT_REFNUMBER);
 
                         if (refnumberNode != null)
@@ -106,8 +107,9 @@ namespace BrateVex.Platform.BSPQuickbooks
                             if (_sInventoryType == DOCUMENTTYPE_INVENTORY_REPORT_DISPLAY)
                             {
                                 // Splitting or summing by site is used when split mode is on or
-                                // when specific split sites are configured. Without either, items
-                                // are written without site data.
+                                // when specific split sites are configured. Without either, or
+                                // when the site query finds nothing, items are written without
+                                // site data.
                                 if (_blnSplit || _lstSplitSites.Count > 0)
                                 {
                                     List<string> lstFullNames = new List<string>();
@@ -123,7 +125,7 @@ namespace BrateVex.Platform.BSPQuickbooks
 
                                     IResponse currentResponseItem = GetResponse(response);
                                     // When the site query returns no detail, xEntity is not set on
-                                    // this path.
+                                    // this path, and the items are written below without site data.
                                     if (ResponseHasDetail(currentResponseItem))
                                     {
                                         string sItemSiteQueryXml = response.ToXMLString();
@@ -157,7 +159,7 @@ namespace BrateVex.Platform.BSPQuickbooks
                                                             // site element.
                                                             var inventoryItemClone = inventoryItem.Clone();
 
-                                                            itemSiteQueryXml.SelectNodes(string.Format(@"//{0}/{1}/{2}[text()='{3}']", XML_ELEMENT_ITEMSITESRET, inventoryItem.Name == "ItemInventoryRet" ? XML_ELEMENT_ITEMINVENTORYSITEREF : XML_ELEMENT_ITEMINVENTORYASSEMBLYREF, XML_ELEMENT_FULLNAME, strName));
+                                                            itemSiteQueryXml.SelectNodes(string.Format(@"//{0}/{1}/{2}[text()={3}]", XML_ELEMENT_ITEMSITESRET, inventoryItem.Name == "ItemInventoryRet" ? XML_ELEMENT_ITEMINVENTORYSITEREF : XML_ELEMENT_ITEMINVENTORYASSEMBLYREF, XML_ELEMENT_FULLNAME, ToXPathLiteral(strName)));
                                                             int i = 1;
                                                             List<string> lstFN = new List<string>();
                                                             lstFN.AddRange(lstFullNames);
@@ -220,7 +222,7 @@ namespace BrateVex.Platform.BSPQuickbooks
                                                     {
                                                         string strName = inventoryItem.SelectSingleNode(XML_ELEMENT_FULLNAME).InnerText;
 
-                                                        itemSiteQueryXml.SelectNodes(string.Format(@"//{0}/{1}/{2}[text()='{3}']", XML_ELEMENT_ITEMSITESRET, inventoryItem.Name == "ItemInventoryRet" ? XML_ELEMENT_ITEMINVENTORYSITEREF : XML_ELEMENT_ITEMINVENTORYASSEMBLYREF, XML_ELEMENT_FULLNAME, strName));
+                                                        itemSiteQueryXml.SelectNodes(string.Format(@"//{0}/{1}/{2}[text()={3}]", XML_ELEMENT_ITEMSITESRET, inventoryItem.Name == "ItemInventoryRet" ? XML_ELEMENT_ITEMINVENTORYSITEREF : XML_ELEMENT_ITEMINVENTORYASSEMBLYREF, XML_ELEMENT_FULLNAME, ToXPathLiteral(strName)));
                                                         // Summed mode adds a single InventorySite per item
                                                         // that lists every selected site joined by commas,
                                                         // for example "East,West". ProcessSiteForInventory
@@ -252,7 +254,7 @@ namespace BrateVex.Platform.BSPQuickbooks
 
                                     }
                                 }
-                                else
+                                if (xEntity == null)
                                 {
                                     xEntity = new XElement(XML_ELEMENT_ITEMQUERYRS, inventoryDoc.ChildNodes[0].ChildNodes.Cast<XmlNode>().ToList().Select(i => new { i, sItemFullName = string.IsNullOrEmpty(i.SelectSingleNode(XML_ELEMENT_FULLNAME)?.InnerText)
                                                     ? i.SelectSingleNode(XML_ELEMENT_NAME)?.InnerText

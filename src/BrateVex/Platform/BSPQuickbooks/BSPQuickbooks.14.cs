@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Concurrent;
+using System.Globalization;
 using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
@@ -42,12 +43,12 @@ namespace BrateVex.Platform.BSPQuickbooks
             {
                 // In SUM mode, QuantityOnHand is added up over every row for this item whose
                 // InventorySiteRef is in lstSite. For example, rows of 5 and 3.5 at two listed
-                // sites give "8.5". decimal.Parse throws if a matching row lacks QuantityOnHand.
+                // sites give "8.5". A row without QuantityOnHand counts as 0.
                 sQuantityOnHand = lstItemSiteQuantities.Where(iSQ =>
                     iSQ.SelectSingleNode(i.Name.Replace(XML_ELEMENT_RET, "Ref") + "/FullName")?.InnerText == sItemFullName &&
                     lstSite.Contains(iSQ.SelectSingleNode("InventorySiteRef/FullName")?.InnerText))
                     .GroupBy(iSQ => iSQ.SelectSingleNode(i.Name.Replace(XML_ELEMENT_RET, "Ref") + "/FullName")?.InnerText)
-                    .Select(g => g.Sum(p => decimal.Parse(p.SelectSingleNode("QuantityOnHand")?.InnerText)).ToString()).FirstOrDefault();
+                    .Select(g => g.Sum(p => decimal.Parse(string.IsNullOrEmpty(p.SelectSingleNode("QuantityOnHand")?.InnerText) ? "0" : p.SelectSingleNode("QuantityOnHand").InnerText, CultureInfo.InvariantCulture)).ToString(CultureInfo.InvariantCulture)).FirstOrDefault();
             }
 
             // When nothing matches, FirstOrDefault yields null, so an item with no site rows still
@@ -71,8 +72,8 @@ namespace BrateVex.Platform.BSPQuickbooks
                     iSQ.SelectSingleNode(i.Name.Replace(XML_ELEMENT_RET, "Ref") + "/FullName")?.InnerText == sItemFullName &&
                     lstSite.Contains(iSQ.SelectSingleNode("InventorySiteRef/FullName")?.InnerText))
                     .GroupBy(iSQ => iSQ.SelectSingleNode(i.Name.Replace(XML_ELEMENT_RET, "Ref") + "/FullName")?.InnerText)
-                    .Select(g => g.Sum(p => decimal.Parse(p.SelectSingleNode("QuantityOnPurchaseOrders") == null ? "0" : p.SelectSingleNode("QuantityOnPurchaseOrders").InnerText))
-                    .ToString()).FirstOrDefault();
+                    .Select(g => g.Sum(p => decimal.Parse(p.SelectSingleNode("QuantityOnPurchaseOrders") == null ? "0" : p.SelectSingleNode("QuantityOnPurchaseOrders").InnerText, CultureInfo.InvariantCulture))
+                    .ToString(CultureInfo.InvariantCulture)).FirstOrDefault();
             }
 
             // The purchase-order quantity is emitted as QuantityOnOrder, and the sales-order
@@ -94,8 +95,8 @@ namespace BrateVex.Platform.BSPQuickbooks
                     iSQ.SelectSingleNode(i.Name.Replace(XML_ELEMENT_RET, "Ref") + "/FullName")?.InnerText == sItemFullName  &&
                     lstSite.Contains(iSQ.SelectSingleNode("InventorySiteRef/FullName")?.InnerText))
                     .GroupBy(iSQ => iSQ.SelectSingleNode(i.Name.Replace(XML_ELEMENT_RET, "Ref") + "/FullName")?.InnerText)
-                    .Select(g => g.Sum(p => decimal.Parse(p.SelectSingleNode("QuantityOnSalesOrders") == null ? "0" : p.SelectSingleNode("QuantityOnSalesOrders").InnerText))
-                    .ToString()).FirstOrDefault();
+                    .Select(g => g.Sum(p => decimal.Parse(p.SelectSingleNode("QuantityOnSalesOrders") == null ? "0" : p.SelectSingleNode("QuantityOnSalesOrders").InnerText, CultureInfo.InvariantCulture))
+                    .ToString(CultureInfo.InvariantCulture)).FirstOrDefault();
             }
 
             string sQuantityOnSalesOrderNode = string.Format("<QuantityOnSalesOrder>{0}</QuantityOnSalesOrder>", string.IsNullOrEmpty(sQuantityOnSalesOrders) ? "0" : sQuantityOnSalesOrders);
@@ -136,31 +137,30 @@ namespace BrateVex.Platform.BSPQuickbooks
                 iSQ.SelectSingleNode(i.Name.Replace(XML_ELEMENT_RET, "Ref") + "/FullName")?.InnerText == sItemFullName    &&
                 lstSiteNames.Contains(iSQ.SelectSingleNode("InventorySiteRef/FullName")?.InnerText+";"))
                 .GroupBy(iSQ => iSQ.SelectSingleNode(i.Name.Replace(XML_ELEMENT_RET, "Ref") + "/FullName")?.InnerText)
-                .Select(g => g.Sum(p => decimal.Parse(p.SelectSingleNode("QuantityOnHand")?.InnerText))
-                .ToString()).FirstOrDefault();
+                .Select(g => g.Sum(p => decimal.Parse(string.IsNullOrEmpty(p.SelectSingleNode("QuantityOnHand")?.InnerText) ? "0" : p.SelectSingleNode("QuantityOnHand").InnerText, CultureInfo.InvariantCulture))
+                .ToString(CultureInfo.InvariantCulture)).FirstOrDefault();
 
             sum2 = lstItemSiteQuantities.Where(iSQ =>
                 iSQ.SelectSingleNode(i.Name.Replace(XML_ELEMENT_RET, "Ref") + "/FullName")?.InnerText == sItemFullName &&
                 lstSiteNames.Contains(iSQ.SelectSingleNode("InventorySiteRef/FullName")?.InnerText + ";"))
                 .GroupBy(iSQ => iSQ.SelectSingleNode(i.Name.Replace(XML_ELEMENT_RET, "Ref") + "/FullName")?.InnerText)
-                .Select(g => g.Sum(p => decimal.Parse(p.SelectSingleNode("QuantityOnPurchaseOrders") == null ? "0" : p.SelectSingleNode("QuantityOnPurchaseOrders").InnerText))
-                .ToString()).FirstOrDefault();
+                .Select(g => g.Sum(p => decimal.Parse(p.SelectSingleNode("QuantityOnPurchaseOrders") == null ? "0" : p.SelectSingleNode("QuantityOnPurchaseOrders").InnerText, CultureInfo.InvariantCulture))
+                .ToString(CultureInfo.InvariantCulture)).FirstOrDefault();
 
             sum1 = lstItemSiteQuantities.Where(iSQ =>
                 iSQ.SelectSingleNode(i.Name.Replace(XML_ELEMENT_RET, "Ref") + "/FullName")?.InnerText == sItemFullName &&
                 lstSiteNames.Contains(iSQ.SelectSingleNode("InventorySiteRef/FullName")?.InnerText + ";"))
                 .GroupBy(iSQ => iSQ.SelectSingleNode(i.Name.Replace(XML_ELEMENT_RET, "Ref") + "/FullName")?.InnerText)
-                .Select(g => g.Sum(p => decimal.Parse(p.SelectSingleNode("QuantityOnSalesOrders") == null ? "0" : p.SelectSingleNode("QuantityOnSalesOrders").InnerText))
-                .ToString()).FirstOrDefault();
+                .Select(g => g.Sum(p => decimal.Parse(p.SelectSingleNode("QuantityOnSalesOrders") == null ? "0" : p.SelectSingleNode("QuantityOnSalesOrders").InnerText, CultureInfo.InvariantCulture))
+                .ToString(CultureInfo.InvariantCulture)).FirstOrDefault();
 
             // The item node must already contain QuantityOnHand, QuantityOnSalesOrder and
             // QuantityOnOrder elements. When no row matches, these are set to empty text, not "0".
             i.SelectSingleNode("QuantityOnHand").InnerText = sum;
             i.SelectSingleNode("QuantityOnSalesOrder").InnerText = sum1;
             i.SelectSingleNode("QuantityOnOrder").InnerText = sum2;
-            // All whitespace is stripped from the Sites XML, including spaces inside site names
-            // and quantities. For example, a site named "East Wing" becomes "EastWing".
-            return $"<{i.Name}>{i.InnerXml + itemXml.ToString().Replace("\n", "").Replace(" ","").Replace("\t", "").Replace("\r","")}</{i.Name}>";
+            // The Sites XML is written without indentation; spaces inside site names stay.
+            return $"<{i.Name}>{i.InnerXml + itemXml.ToString(SaveOptions.DisableFormatting)}</{i.Name}>";
         }
 
         /// <summary>

@@ -506,8 +506,8 @@ namespace BrateVex.Platform.BSPQuickbooks
                         _sInvoiceIds = String.Empty;
                         foreach (String invoiceId in sInvoiceIds)
                         {
-                            _sInvoiceIds = String.Format(_sInvoiceIds + invoiceId + " ");
-                            _sInvoiceIds.Trim();
+                            _sInvoiceIds = String.Format(_sInvoiceIds + " " + invoiceId);
+                            _sInvoiceIds = _sInvoiceIds.Trim();
                         }
                         sQBAddRequestXml = String.Empty;
                         bInvoiceOverPayment = true;
@@ -520,8 +520,8 @@ namespace BrateVex.Platform.BSPQuickbooks
                         _sInvoicesOverPayed = String.Empty;
                         foreach (String invoiceId in sInvoicesOverPayed)
                         {
-                            _sInvoicesOverPayed = String.Format(_sInvoicesOverPayed + invoiceId + " ");
-                            _sInvoicesOverPayed.Trim();
+                            _sInvoicesOverPayed = String.Format(_sInvoicesOverPayed + " " + invoiceId);
+                            _sInvoicesOverPayed = _sInvoicesOverPayed.Trim();
                         }
                         sQBAddRequestXml = String.Empty;
                         bInvoiceOverPayment = true;
@@ -705,6 +705,9 @@ namespace BrateVex.Platform.BSPQuickbooks
                             break;
                         case DOCUMENTTYPE_ES:
                             rbTxn.TxnDelType.SetValue(ENTxnDelType.tdtEstimate);
+                            break;
+                        case DOCUMENTTYPE_BILL_DISPLAY:
+                            rbTxn.TxnDelType.SetValue(ENTxnDelType.tdtBill);
                             break;
                     }
                     rbTxn.TxnID.SetValue(transFinallist.Value);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.IO;
 using System.Xml;
@@ -189,7 +190,7 @@ namespace BrateVex.Platform.BSPQuickbooks
                 // an estimate.
                 if (itemFullName.InnerText != @"Discount")
                 {
-                    dTypesQuantity = Convert.ToDouble(TSQty.InnerText);
+                    dTypesQuantity = Convert.ToDouble(TSQty.InnerText, CultureInfo.InvariantCulture);
 
                 }
 
@@ -360,12 +361,11 @@ namespace BrateVex.Platform.BSPQuickbooks
                     strStatusMessage = string.Empty;
                     strStatusCode = string.Empty;
                     warningMsg = string.Empty;
-                    // The path "/TxnID" starts from the document root, not from this DataExtMod.
-                    // Unless the root element is TxnID it matches nothing, and a new TxnID child
-                    // is appended.
-                    if (udf.SelectSingleNode("/TxnID") != null)
+                    // A TxnID already in this DataExtMod is overwritten; otherwise one is
+                    // appended.
+                    if (udf.SelectSingleNode("TxnID") != null)
                     {
-                        udf.SelectSingleNode("/TxnID").InnerText = txnID;
+                        udf.SelectSingleNode("TxnID").InnerText = txnID;
                     }
                     else
                     {
@@ -552,26 +552,28 @@ namespace BrateVex.Platform.BSPQuickbooks
                 XmlNode itemRetNode = null;
                 float modifiedAmount = 0;
                 float cost = 0;
-                // Quantity is parsed as an int, so a fractional quantity such as "1.5" throws.
                 // Cost and quantity default to 0 when absent, which adds nothing to the amount.
-                int qty = 0;
+                float qty = 0;
                 string accountFullName = string.Empty;
 
                 if( itemNode.SelectSingleNode( XML_ELEMENT_COST ) != null )
-                    cost = float.Parse( itemNode.SelectSingleNode( XML_ELEMENT_COST ).InnerText );
+                    cost = float.Parse( itemNode.SelectSingleNode( XML_ELEMENT_COST ).InnerText, CultureInfo.InvariantCulture );
                 if( itemNode.SelectSingleNode( XML_ELEMENT_QUANTITY ) != null )
-                    qty = int.Parse( itemNode.SelectSingleNode( XML_ELEMENT_QUANTITY ).InnerText );
+                    qty = float.Parse( itemNode.SelectSingleNode( XML_ELEMENT_QUANTITY ).InnerText, CultureInfo.InvariantCulture );
 
-                // The item is found in the query result by FullName, falling back to Name. The
-                // name is placed inside quotes, so a name containing an apostrophe breaks the
-                // XPath.
-                if (modDoc.SelectSingleNode(string.Format("//{0}[text() = '{1}']", XML_ELEMENT_FULLNAME, itemName)) != null)
+                // The item is found in the query result by FullName, falling back to Name. An
+                // item that is not found keeps its line, and QuickBooks reports it.
+                if (modDoc.SelectSingleNode(string.Format("//{0}[text() = {1}]", XML_ELEMENT_FULLNAME, ToXPathLiteral(itemName))) != null)
                 {
-                    itemRetNode = modDoc.SelectSingleNode(string.Format("//{0}[text() = '{1}']", XML_ELEMENT_FULLNAME, itemName)).ParentNode;
+                    itemRetNode = modDoc.SelectSingleNode(string.Format("//{0}[text() = {1}]", XML_ELEMENT_FULLNAME, ToXPathLiteral(itemName))).ParentNode;
                 }
                 else
                 {
-                    itemRetNode = modDoc.SelectSingleNode(string.Format("//{0}[text() = '{1}']", XML_ELEMENT_NAME, itemName)).ParentNode;
+                    itemRetNode = modDoc.SelectSingleNode(string.Format("//{0}[text() = {1}]", XML_ELEMENT_NAME, ToXPathLiteral(itemName)))?.ParentNode;
+                }
+                if (itemRetNode == null)
+                {
+                    continue;
                 }
                 accountFullName = GetAccountFullName(itemRetNode);
 
@@ -579,14 +581,14 @@ namespace BrateVex.Platform.BSPQuickbooks
                 {
                     // Item cost is added to an existing expense line that has the same account.
                     // For example, an amount of 10.00 plus cost 2.5 times qty 4 gives 20.00.
-                    if (doc.SelectSingleNode(string.Format("//{0}/{1}[text() = '{2}']", XML_ELEMENT_ACCOUNTREF, XML_ELEMENT_FULLNAME, accountFullName)) != null)
+                    if (doc.SelectSingleNode(string.Format("//{0}/{1}[text() = {2}]", XML_ELEMENT_ACCOUNTREF, XML_ELEMENT_FULLNAME, ToXPathLiteral(accountFullName))) != null)
                     {
-                        XmlNode refNode = doc.SelectSingleNode(string.Format("//{0}/{1}[text() = '{2}']", XML_ELEMENT_ACCOUNTREF, XML_ELEMENT_FULLNAME, accountFullName)).ParentNode.ParentNode;
+                        XmlNode refNode = doc.SelectSingleNode(string.Format("//{0}/{1}[text() = {2}]", XML_ELEMENT_ACCOUNTREF, XML_ELEMENT_FULLNAME, ToXPathLiteral(accountFullName))).ParentNode.ParentNode;
 
-                        modifiedAmount = float.Parse(refNode.SelectSingleNode(XML_ELEMENT_AMOUNT).InnerText);
+                        modifiedAmount = float.Parse(refNode.SelectSingleNode(XML_ELEMENT_AMOUNT).InnerText, CultureInfo.InvariantCulture);
                         modifiedAmount += (cost * qty);
 
-                        refNode.SelectSingleNode(XML_ELEMENT_AMOUNT).InnerText = modifiedAmount.ToString("#0.00");
+                        refNode.SelectSingleNode(XML_ELEMENT_AMOUNT).InnerText = modifiedAmount.ToString("#0.00", CultureInfo.InvariantCulture);
                     }
                     else
                     {
@@ -597,7 +599,7 @@ namespace BrateVex.Platform.BSPQuickbooks
 
                         modifiedAmount += (cost * qty);
                         accName.InnerText = accountFullName;
-                        amount.InnerText = modifiedAmount.ToString("#0.00");
+                        amount.InnerText = modifiedAmount.ToString("#0.00", CultureInfo.InvariantCulture);
 
                         // A new expense line is appended under the first BillAdd, with Amount
                         // placed before AccountRef.
@@ -775,11 +777,11 @@ namespace BrateVex.Platform.BSPQuickbooks
             XmlNode txnNode = existedDoc.SelectSingleNode(@"descendant::TxnID");
             XmlNode editSeqNode = existedDoc.SelectSingleNode(@"descendant::EditSequence");
 
-            // TxnID and EditSequence from the existing record are appended to the Mod element, so
-            // the change targets that record. A missing TxnID or EditSequence makes ImportNode
-            // throw.
-            modDoc.SelectSingleNode(@"descendant::" + modTagName).AppendChild(modDoc.ImportNode(txnNode, true));
-            modDoc.SelectSingleNode(@"descendant::" + modTagName).AppendChild(modDoc.ImportNode(editSeqNode, true));
+            // TxnID and EditSequence from the existing record lead the Mod element, as qbXML
+            // requires, so the change targets that record. A missing TxnID or EditSequence makes
+            // ImportNode throw.
+            modDoc.SelectSingleNode(@"descendant::" + modTagName).PrependChild(modDoc.ImportNode(editSeqNode, true));
+            modDoc.SelectSingleNode(@"descendant::" + modTagName).PrependChild(modDoc.ImportNode(txnNode, true));
 
             // Only the first LinkToTxn and the first DataExt are removed from the Mod request.
             XmlNode linkToTxn = modDoc.SelectSingleNode("//LinkToTxn");
@@ -932,10 +934,10 @@ namespace BrateVex.Platform.BSPQuickbooks
                 // the existing TxnLineID; otherwise the existing line is renamed into a new Mod
                 // line.
                 XmlNode withItem = modXML
-                    .SelectSingleNode(@"descendant::" + LineModTag + string.Format(@"/{0}", sLineType) + @"/FullName[text() = '" + name + @"']/ancestor::" + LineModTag);
+                    .SelectSingleNode(@"descendant::" + LineModTag + string.Format(@"/{0}", sLineType) + @"/FullName[text() = " + ToXPathLiteral(name) + @"]/ancestor::" + LineModTag);
                 if (withItem != null)
                 {
-                    withItem.AppendChild(withItem.OwnerDocument.ImportNode(node.SelectSingleNode(@"descendant::TxnLineID"), true));
+                    withItem.PrependChild(withItem.OwnerDocument.ImportNode(node.SelectSingleNode(@"descendant::TxnLineID"), true));
                     lstLineModTag.Add(withItem);
                 }
                 else
@@ -950,7 +952,7 @@ namespace BrateVex.Platform.BSPQuickbooks
             {
                 XmlNode TLID = lineNode.OwnerDocument.CreateElement(XML_ELEMENT_TXNLINEID);
                 TLID.InnerXml = "-1";
-                lineNode.AppendChild(TLID);
+                lineNode.PrependChild(TLID);
                 lstLineModTag.Add(lineNode);
             }
 

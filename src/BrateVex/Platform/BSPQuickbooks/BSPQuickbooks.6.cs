@@ -50,9 +50,9 @@ namespace BrateVex.Platform.BSPQuickbooks
 
                 if (modLineDetail != null)
                 {
-                    // Copying the TxnLineID onto the matched new line makes the modify change the
-                    // existing line rather than add a new one.
-                    modLineDetail.AppendChild(modLineDetail.OwnerDocument.ImportNode(doc.SelectSingleNode("descendant::TxnLineID"), true));
+                    // Copying the TxnLineID to the front of the matched new line, where qbXML
+                    // wants it, makes the modify change the existing line rather than add a new one.
+                    modLineDetail.PrependChild(modLineDetail.OwnerDocument.ImportNode(doc.SelectSingleNode("descendant::TxnLineID"), true));
                     arrModList.Add(modLineDetail);
                     // The matched node is detached at once, so a later existing line with the same
                     // FullName cannot match it again and goes on to the next one or to the copy
@@ -76,7 +76,7 @@ namespace BrateVex.Platform.BSPQuickbooks
                 // A TxnLineID of -1 asks the SDK to add this as a new line within the modify
                 // request.
                 TxnLineID.InnerXml = "-1";
-                ModXMLNode.AppendChild(TxnLineID);
+                ModXMLNode.PrependChild(TxnLineID);
                 arrModList.Add(ModXMLNode);
             }
             foreach (XmlNode node in itemLineList)
@@ -281,9 +281,8 @@ namespace BrateVex.Platform.BSPQuickbooks
         }
 
         /// <summary>
-        /// Returns the TxnID element of the node with the highest numeric RefNumber, or null when
-        /// the list is empty. When two nodes share that RefNumber, the first in document order
-        /// wins.
+        /// Returns the TxnID element of the node with the highest RefNumber, or null when the list
+        /// is empty. When two nodes share that RefNumber, the first in document order wins.
         /// </summary>
         private XmlNode FindLastestDoc(XmlNodeList NodeList)
         {
@@ -295,14 +294,12 @@ namespace BrateVex.Platform.BSPQuickbooks
             }
             if (lstRefNum.Count != 0)
             {
-                // The largest RefNumber is found numerically, so "10" ranks above "9". Any
-                // RefNumber that is not a plain integer makes long.Parse throw, and the exception
-                // leaves this method.
-                max = lstRefNum.Select(x => long.Parse(x)).Max().ToString();
+                // The largest RefNumber is found numerically, so "10" ranks above "9". A
+                // RefNumber that is not a plain integer, such as "SO-10", ranks below every
+                // number, and among those the last in text order wins.
+                max = lstRefNum.OrderBy(x => long.TryParse(x, out long n) ? n : long.MinValue).ThenBy(x => x, StringComparer.Ordinal).Last();
                 foreach (XmlNode node in NodeList)
                 {
-                    // The match compares text with the re-formatted maximum, so a RefNumber with
-                    // leading zeros such as "007" never equals "7" and no node is returned.
                     if (node[XML_ELEMENT_REFNUMBER].InnerText == max)
                     {
                         return node["TxnID"];
@@ -416,8 +413,9 @@ namespace BrateVex.Platform.BSPQuickbooks
             XmlNode TxnIEditSequenceNode = modDoc.CreateElement("EditSequence");
             TxnIEditSequenceNode.InnerText = BillRetDoc.SelectSingleNode(string.Format("//{0}", "EditSequence")).InnerText;
 
-            recDetailNode.AppendChild(TxnIDNode);
-            recDetailNode.AppendChild(TxnIEditSequenceNode);
+            // qbXML requires them to lead the BillMod element.
+            recDetailNode.PrependChild(TxnIEditSequenceNode);
+            recDetailNode.PrependChild(TxnIDNode);
 
             //RecDetail List
             XmlNodeList itemList = BillRetDoc.SelectNodes("descendant::BillRet/ItemLineRet");
@@ -576,9 +574,7 @@ namespace BrateVex.Platform.BSPQuickbooks
                 XmlNode XmlSubItems = itemNode.SelectSingleNode("SubItems");
                 if (XmlSubItems != null)
                 {
-                    // The path //SubItem searches from the document root, not from itemNode, so
-                    // each parent receives every SubItem in the document.
-                    XmlNodeList XmlSubItemNodes = itemNode.SelectNodes("//SubItem");
+                    XmlNodeList XmlSubItemNodes = XmlSubItems.SelectNodes("SubItem");
                     if (XmlSubItemNodes.Count > 0)
                     {
                         foreach (XmlNode SubItemNode in XmlSubItemNodes)
@@ -609,9 +605,8 @@ namespace BrateVex.Platform.BSPQuickbooks
             string data = "TxnID";
             string valu = "DataExtValue";
 
-            // The XML is parsed before the empty check, so an empty request string throws here
-            // rather than returning null.
-            XElement xmlDoc = XElement.Parse(sQBModifyRequestXml);
+            // An empty request string is not parsed, and null is returned below.
+            XElement xmlDoc = sQBModifyRequestXml == String.Empty ? null : XElement.Parse(sQBModifyRequestXml);
 
 
             IMsgSetResponse responseMsgSet = null;

@@ -1,5 +1,6 @@
 using Microsoft.Win32;
 using System;
+using System.Globalization;
 using System.Xml;
 using Interop.QBFC15;
 using System.Collections.Generic;
@@ -240,9 +241,7 @@ namespace BrateVex.Platform.BSPQuickbooks
 				{
 					if (oneNode.SelectSingleNode("ItemRef/FullName").InnerXml.Equals(oneItem))
 					{
-						// double.Parse uses the current culture, so a decimal point in CustomPrice
-						// is read according to the machine's locale settings.
-						dicPrice.Add(oneItem, double.Parse(oneNode.SelectSingleNode("CustomPrice").InnerXml));
+						dicPrice.Add(oneItem, double.Parse(oneNode.SelectSingleNode("CustomPrice").InnerXml, CultureInfo.InvariantCulture));
 						break;
 					}
 				}
@@ -477,8 +476,8 @@ namespace BrateVex.Platform.BSPQuickbooks
 					LogTrace(string.Format("Update customer: {0}", newCustomerRq));
 
 					#region attibutes for update
-					// ListID and EditSequence are appended after the existing fields. Their
-					// position among the children is set only by this append order.
+					// ListID and EditSequence lead the Mod element and IsActive follows the Name,
+					// in the order that qbXML requires.
 					XmlNode xmldocCustomerModnode = xmldocCustomerMod.SelectSingleNode("//" + "CustomerMod");
 					string sCustomerModListID = oCustomerRet.ListID.GetValue();
 					// The EditSequence from the query just made is sent back, so a change made
@@ -491,10 +490,10 @@ namespace BrateVex.Platform.BSPQuickbooks
 					XmlNode xmldocCustomerModnodeisActive = xmldocCustomerMod.CreateElement(XML_ELEMENT_ISACTIVE);
 					xmldocCustomerModnodeisActive.InnerText = "true";
 
-					xmldocCustomerModnode.AppendChild(xmlNodeListID);
-					xmldocCustomerModnode.AppendChild(xmlNodeEditSeq);
+					xmldocCustomerModnode.PrependChild(xmlNodeEditSeq);
+					xmldocCustomerModnode.PrependChild(xmlNodeListID);
 					// make sure the customer is not inactive in QB
-					xmldocCustomerModnode.AppendChild(xmldocCustomerModnodeisActive);
+					xmldocCustomerModnode.InsertAfter(xmldocCustomerModnodeisActive, xmldocCustomerModnode.SelectSingleNode(XML_ELEMENT_NAME) ?? xmlNodeEditSeq);
 					#endregion
 
 					try

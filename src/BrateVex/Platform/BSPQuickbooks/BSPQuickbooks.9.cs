@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using System.Xml;
 using System.IO;
@@ -142,17 +143,17 @@ namespace BrateVex.Platform.BSPQuickbooks
             // gives a capacity of 110.
             StringBuilder sb = new StringBuilder(text.Length + (int)(text.Length * 0.1));
 
-            foreach (char c in text)
+            foreach (Rune c in text.EnumerateRunes())
             {
                 // Each character above 127 becomes a decimal character reference such as
-                // "&#8364;". The output is pure ASCII and still parses to the same text. Surrogate
-                // pairs are escaped as two separate references.
-                if (c > 127) // you can keep characters from 0 to 127 unescaped
+                // "&#8364;". The output is pure ASCII and still parses to the same text. A
+                // surrogate pair is escaped as the one character it encodes.
+                if (c.Value > 127) // you can keep characters from 0 to 127 unescaped
                 {                   
-                    sb.AppendFormat("&#{0};", (int)c);                    
+                    sb.AppendFormat("&#{0};", c.Value);                    
                 }
                 else
-                    sb.Append((char)c);
+                    sb.Append((char)c.Value);
             }
 
             return sb.ToString();
@@ -302,7 +303,7 @@ namespace BrateVex.Platform.BSPQuickbooks
                     // By this point TxnID already holds the resolved TxnID. The payment amount is
                     // assumed to be present because GetReceivePaymentTxnID checked it before this
                     // runs.
-                    var datamentAmount = double.Parse(payment.InnerText);
+                    var datamentAmount = double.Parse(payment.InnerText, CultureInfo.InvariantCulture);
                     var dueAmount = GetInvoiceOwedAmount(txnIDNode.InnerText);
                     // Paying exactly the amount due is allowed. Only amounts strictly greater than
                     // what is due are reported.
@@ -337,7 +338,7 @@ namespace BrateVex.Platform.BSPQuickbooks
                 {
                     // This sums every applied payment. Nodes that have no amount are skipped and
                     // add 0.
-                    total += double.Parse(payment.InnerText);
+                    total += double.Parse(payment.InnerText, CultureInfo.InvariantCulture);
                 }
             }
 
@@ -346,7 +347,7 @@ namespace BrateVex.Platform.BSPQuickbooks
             int endIx = sQBAddRequestXml.IndexOf("</TotalAmount>");
 
             sQBAddRequestXml = sQBAddRequestXml.Remove(startIx, endIx - startIx);
-            sQBAddRequestXml = sQBAddRequestXml.Insert(startIx, total.ToString("F"));
+            sQBAddRequestXml = sQBAddRequestXml.Insert(startIx, total.ToString("F", CultureInfo.InvariantCulture));
 
             LogTrace($"GetReceivePaymentTotal() result: {total.ToString("F")}");
             return sQBAddRequestXml;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml;
 
@@ -20,7 +21,7 @@ namespace BrateVex.Platform.BSPQuickbooks
             LogTrace(MSG_LOG_SALESORDER_SHIPED_COMPLETE);
             foreach (SalesOrderLine content in list)
             {
-                int qty = 0;
+                decimal qty = 0;
                 string sTxnLineId = content.STXNLINEID;
                 // Convert.ToInt32 rounds a fractional order quantity to the nearest integer, so
                 // 2.5 becomes 2 and 3.5 becomes 4 before the comparison.
@@ -44,9 +45,8 @@ namespace BrateVex.Platform.BSPQuickbooks
                             // that is linked only by quantity-less lines totals 0 and fails.
                             if (qtyNode != null)
                             {
-                                // int.Parse throws on a decimal quantity such as "1.5", unlike the
-                                // Convert.ToInt32 used for the order side.
-                                int iQty = int.Parse(qtyNode.InnerText);
+                                // Shipped quantities may be fractional, such as "1.5".
+                                decimal iQty = decimal.Parse(qtyNode.InnerText, CultureInfo.InvariantCulture);
                                 qty += iQty;
                             }
                         }
@@ -63,7 +63,7 @@ namespace BrateVex.Platform.BSPQuickbooks
                             XmlNode qtyNode = node.SelectSingleNode(XML_ELEMENT_QUANTITY);
                             if (qtyNode != null)
                             {
-                                int iQty = int.Parse(qtyNode.InnerText);
+                                decimal iQty = decimal.Parse(qtyNode.InnerText, CultureInfo.InvariantCulture);
                                 qty += iQty;
                             }
                         }
@@ -372,7 +372,7 @@ namespace BrateVex.Platform.BSPQuickbooks
             if (docPrefix.Equals(DOCUMENTTYPE_SO))
                 itemFullNameNodeList = xmlExportDataNode.SelectNodes("//SalesOrderLineGroupRet/SalesOrderLineRet/ItemRef/FullName");
             else if (docPrefix.Equals(DOCUMENTTYPE_INVOICE_DISPLAY))
-                itemFullNameNodeList = xmlExportDataNode.SelectNodes("/InvoiceLineGroupRet/InvoiceLineRet/ItemRef/FullName");
+                itemFullNameNodeList = xmlExportDataNode.SelectNodes("//InvoiceLineGroupRet/InvoiceLineRet/ItemRef/FullName");
             else if (docPrefix.Equals(DOCUMENTTYPE_SR))
                 itemFullNameNodeList = xmlExportDataNode.SelectNodes("//SalesReceiptLineGroupRet/SalesReceiptLineRet/ItemRef/FullName");
             else if (docPrefix.Equals(DOCUMENTTYPE_BILL_DISPLAY))
@@ -478,11 +478,11 @@ namespace BrateVex.Platform.BSPQuickbooks
                 // stays 0.
                 if (oRateNode != null)
                 {
-                    ediRate = Convert.ToDouble(oRateNode.InnerText);
+                    ediRate = Convert.ToDouble(oRateNode.InnerText, CultureInfo.InvariantCulture);
                 }
                 else if (oCostNode != null)
                 {
-                    ediRate = Convert.ToDouble(oCostNode.InnerText);
+                    ediRate = Convert.ToDouble(oCostNode.InnerText, CultureInfo.InvariantCulture);
                 }
 
                 // For non-bill documents processed with a prefix, a missing Rate element is added
@@ -612,7 +612,7 @@ namespace BrateVex.Platform.BSPQuickbooks
                 if (node.SelectSingleNode("ItemRef/FullName") != null
                     && node.SelectSingleNode("ItemRef/FullName").InnerText == sItemFullName)
                 {
-                    ediRate = Convert.ToDouble(node.SelectSingleNode(XML_ELEMENT_RATE).InnerText);
+                    ediRate = Convert.ToDouble(node.SelectSingleNode(XML_ELEMENT_RATE).InnerText, CultureInfo.InvariantCulture);
                     break;
                 }
             }
@@ -814,7 +814,7 @@ namespace BrateVex.Platform.BSPQuickbooks
             LogTrace("CheckPriceVerification() started");
             if (sPriceVerification.ToUpper() == PRICE_VER_QB_PRICE.ToUpper())
             {
-                oCostNode.InnerText = dQBUnitPrice.ToString();
+                oCostNode.InnerText = dQBUnitPrice.ToString(CultureInfo.InvariantCulture);
             }
             else if (sPriceVerification == PRICE_VER_EDI_PRICE)
             {
@@ -855,11 +855,11 @@ namespace BrateVex.Platform.BSPQuickbooks
 
                 if (oRateNode != null)
                 {
-                    oRateNode.InnerText = dQBUnitPrice.ToString();
+                    oRateNode.InnerText = dQBUnitPrice.ToString(CultureInfo.InvariantCulture);
                 }
                 else
                 {
-                    oCostNode.InnerText = dQBUnitPrice.ToString();
+                    oCostNode.InnerText = dQBUnitPrice.ToString(CultureInfo.InvariantCulture);
                 }
 
             }

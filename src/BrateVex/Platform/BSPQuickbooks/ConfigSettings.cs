@@ -138,6 +138,7 @@ namespace BrateVex.Platform.BSPQuickbooks
         public void Clear()
         {
             _ConfigSettingsList.Clear();
+            _iCurrentIndex = COMPANY_FORMAT_CONFIG_ID;
         }
 
         public bool IsUpdated(int iIndex)
@@ -402,10 +403,8 @@ namespace BrateVex.Platform.BSPQuickbooks
 
         bool IsDuplicateFormatConfigID(int iFormatConfigID)
         {
-            // The last entry is skipped, yet this runs before the new set is added, so a duplicate
-            // sitting last is missed. For example, with IDs [-1, 5], adding 5 again finds no
-            // match.
-            for (int i = COMPANY_INDEX; i < _ConfigSettingsList.Count - 1; i++)
+            // This runs before the new set is added, so every entry, the last one too, is checked.
+            for (int i = COMPANY_INDEX; i < _ConfigSettingsList.Count; i++)
             {
                 if (_ConfigSettingsList[i].FormatConfigID == iFormatConfigID)
                     return true;
