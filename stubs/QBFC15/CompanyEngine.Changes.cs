@@ -1,7 +1,8 @@
 // Part of the QuickBooks stand-in's engine: requests that change the company file. An add stores a
 // new record (...Add becomes ...Ret, new IDs, lines with amounts, totals from the lines); a change
-// names its record first and needs the record's current EditSequence; a link to another transaction's line is recorded on both
-// sides and keeps the few derived quantities the plug-in reads true; a delete undoes those.
+// names its record first and needs the record's current EditSequence; a link to another
+// transaction's line is recorded on both sides and keeps the few derived quantities the plug-in
+// reads true; a delete undoes those.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -157,7 +158,8 @@ namespace Interop.QBFC15
         {
             XElement body = rq.Element(kind + "Mod") ?? throw new QBError(3250, $"The request has no {kind}Mod.");
             bool list = IsList(kind);
-            // qbXML elements keep their schema order: a change names its record first, and a line change its line.
+            // qbXML elements keep their schema order: a change names its record first, and a line
+            // change its line.
             if (body.Elements().FirstOrDefault()?.Name.LocalName != (list ? "ListID" : "TxnID")
                 || body.Descendants().Where(e => e.Name.LocalName.EndsWith("LineMod") || e.Name.LocalName.EndsWith("LineGroupMod")).Any(l => l.Elements().FirstOrDefault()?.Name.LocalName != "TxnLineID"))
             {
